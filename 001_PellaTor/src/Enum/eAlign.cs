@@ -1,0 +1,9 @@
+namespace PellaTor.Enum
+{
+    public enum eAlign
+    {
+        Left,
+        Right,
+        Center
+    }
+}

@@ -1,0 +1,7 @@
+namespace PellaTor.IService
+{
+    public interface ICallService
+    {
+        void MakePhoneCall(string phoneNumber);
+    }
+}

@@ -1,0 +1,20 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using PellaTor.ViewModel;
+using PellaTor.Model.Cls;
+using PellaTor.Model.Frm;
+using PellaTor.Helpers;
+
+namespace PellaTor.View
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class v_Review : ContentPage
+    {
+        public v_Review()
+        {
+            // Builds the XAML layout: hidden navigation bar and a custom "Reseñas" header with an
+            // add icon.
+            InitializeComponent();
+        }
+    }
+}
