@@ -1,7 +1,4 @@
-using FFImageLoading;
-using FFImageLoading.Forms;
 using Newtonsoft.Json;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Threading;

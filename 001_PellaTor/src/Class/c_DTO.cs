@@ -1,5 +1,4 @@
 using SQLite;
-using Syncfusion.License;
 using Syncfusion.SfCalendar.XForms;
 using System;
 using System.Collections.Generic;

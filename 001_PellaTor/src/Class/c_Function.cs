@@ -7,12 +7,8 @@ using PellaTor.Translation;
 using PellaTor.View; 
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Plugin.Media;
 using System.IO;
 using Rg.Plugins.Popup.Services;
-using PellaTor.Helper.ComboBox;
-using PellaTor.View.Cart;
-using PellaTor.View.Layout;
 using System.Net.Mail;
 
 namespace PellaTor.Class

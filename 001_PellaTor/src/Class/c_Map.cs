@@ -1432,7 +1432,7 @@ namespace PellaTor.Class
             }
         }
 
-        public async Task MoveCamera(Xamarin.Forms.GoogleMaps.Map CurrentMap, Position Pos, double Radius, bool Animation)
+        public async Task MoveCamera(Xamarin.Forms.GoogleMaps.Map CurrentMap, Position Pos, double Radius, bool Animation = true)
         {
             try
             {
@@ -1793,7 +1793,7 @@ namespace PellaTor.Class
         {
             try
             {
-                var command = new Polyline
+                var command = new Xamarin.Forms.GoogleMaps.Polyline
                 {
                     StrokeColor = pColor,
                     StrokeWidth = 8,

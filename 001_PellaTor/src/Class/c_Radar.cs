@@ -6,12 +6,7 @@ using System.Threading.Tasks;
 using PellaTor.Class;
 
 using MediaManager;
-using MediaManager.Library;
-using MediaManager.Playback;
 using MediaManager.Player;
-using MediaManager.Queue;
-using MediaManager.Media;
-using MediaManager.Forms;
 
 using Xamarin.Essentials;
 

@@ -23,6 +23,8 @@ namespace PellaTor.Class
         BOOKSHOP,
         PHARMACY,
         EVENT_PUBLISHER,
-        LAWYER
+        LAWYER,
+        ALL,
+        OFFLINE
     }
 }

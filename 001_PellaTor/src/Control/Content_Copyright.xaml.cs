@@ -1,5 +1,4 @@
 using PellaTor.Class;
-using PellaTor.Model;
 using PellaTor.Translation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

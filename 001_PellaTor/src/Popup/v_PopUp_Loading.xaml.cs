@@ -1,5 +1,3 @@
-using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Pages;
 
 using Xamarin.Essentials;

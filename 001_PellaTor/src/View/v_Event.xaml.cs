@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Term = PellaTor.Translation.Term;
 
 namespace PellaTor.View
 {

@@ -1,9 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PellaTor.ViewModel;
-using PellaTor.Model.Cls;
-using PellaTor.Model.Frm;
-using PellaTor.Helpers;
 
 namespace PellaTor.View
 {

@@ -1,11 +1,9 @@
-using PellaTor.Style;
 using System;
 using System.Net.Http;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PellaTor.Class;
-using PellaTor.Struc;
 using PellaTor.Control;
 using PellaTor.Popup;
 using Rg.Plugins.Popup.Services;
