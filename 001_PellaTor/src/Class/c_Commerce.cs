@@ -303,6 +303,7 @@ namespace PellaTor.Class
             Category_Img = pvalue.Category_Img;
             Category_Img_Thumb = pvalue.Category_Img_Thumb;
             Language = pvalue.Language;
+            Gallery = pvalue.Gallery;
 
         }
 

@@ -979,7 +979,8 @@ namespace PellaTor.Class
                 Audio_Url = item.Audio_Url,
                 Relevance = item.Relevance,
                 Type = item.Type,
-                Type_Title = item.Type_Title
+                Type_Title = item.Type_Title,
+                Lock = item.Lock
             };
         }
 
@@ -1005,7 +1006,8 @@ namespace PellaTor.Class
                 Audio_Url = item.Audio_Url,
                 Relevance = item.Relevance,
                 Type = item.Type,
-                Type_Title = item.Type_Title
+                Type_Title = item.Type_Title,
+                Lock = item.Lock
             };
         }
 
@@ -1031,7 +1033,8 @@ namespace PellaTor.Class
                 Audio_Url = item.Audio_Url,
                 Relevance = item.Relevance,
                 Type = item.Type,
-                Type_Title = item.Type_Title
+                Type_Title = item.Type_Title,
+                Lock = item.Lock
             };
         }
 
@@ -1057,7 +1060,8 @@ namespace PellaTor.Class
                 Audio_Url = item.Audio_Url,
                 Relevance = item.Relevance,
                 Type = item.Type,
-                Type_Title = item.Type_Title
+                Type_Title = item.Type_Title,
+                Lock = item.Lock
             };
         }
 
@@ -1083,7 +1087,8 @@ namespace PellaTor.Class
                 Audio_Url = item.Audio_Url,
                 Relevance = item.Relevance,
                 Type = item.Type,
-                Type_Title = item.Type_Title
+                Type_Title = item.Type_Title,
+                Lock = item.Lock
             };
         }
 
@@ -1109,7 +1114,8 @@ namespace PellaTor.Class
                 Audio_Url = item.Audio_Url,
                 Relevance = item.Relevance,
                 Type = item.Type,
-                Type_Title = item.Type_Title
+                Type_Title = item.Type_Title,
+                Lock = item.Lock
             };
         }
 

@@ -249,6 +249,8 @@ namespace PellaTor.Class
             this.Phone_Medical = pvalue.Phone_Medical;
             this.Phone_Legal = pvalue.Phone_Legal;
             this.Phone_Panic = pvalue.Phone_Panic;            
+            this.Phone_Ambulance = pvalue.Phone_Ambulance;
+            this.Phone_Medical_Assistance = pvalue.Phone_Medical_Assistance;
             this.Version = pvalue.Version;
             this.Update = pvalue.Update;
         }

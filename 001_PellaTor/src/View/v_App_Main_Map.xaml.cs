@@ -192,6 +192,18 @@ namespace PellaTor.View
                                 btn_Restaurant.Status = "Active";
                                 break;             
 
+                            case "Hotel":
+                                btn_Hotel.Status = "Loading";
+                                Current_Type = e_MapItem.HOTEL;
+                                App.oRadar.MapType = Current_Type;
+
+                                await oMap.Show_MapItemsAsync(ctl_Map, Current_Type);              // Lee los pines en el mapa para Desplegarlos
+                                await oMap.MoveCamera(ctl_Map, Position, 1);                       // Coloca la Camara en el Centro del Munipio
+
+                                Slider_Button_Status("Normal");  // Aplica el Estado Normal a todos los Botones del Menu Flotante
+                                btn_Hotel.Status = "Active";
+                                break;             
+
                             case "BarDisco":
                                 btn_BarDisco.Status = "Loading";
                                 Current_Type = e_MapItem.BAR_DISCO;

@@ -60,7 +60,7 @@ namespace PellaTor.View
                     List_Content.Children.Clear();
                 }
 
-                oSite.Type              = (int)pSite_Type;
+                oSite.Type              = oFuntion.MapItemTypeApiTranslate(pSite_Type);
                 // Each call replaces pSite_List with only the newly fetched page, so the list
                 // never holds earlier pages; the cards already added to List_Content keep what was
                 // shown before.
