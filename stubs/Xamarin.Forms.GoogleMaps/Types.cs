@@ -167,6 +167,11 @@ namespace Xamarin.Forms.GoogleMaps
         public BitmapDescriptor Icon { get; set; }
         public float Transparency { get; set; }
         public object Tag { get; set; }
+
+        // A pin equals another with the same label, address, position and type.
+        public override bool Equals(object obj) => obj is Pin p && p.Label == Label && p.Address == Address && p.Position == Position && p.Type == Type;
+
+        public override int GetHashCode() => (Label, Address, Position, Type).GetHashCode();
     }
 
     public class Polyline
