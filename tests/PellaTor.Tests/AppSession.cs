@@ -20,7 +20,7 @@ namespace PellaTor.Tests
     public sealed class AppSession : IDisposable
     {
         static readonly string sRoot = FindRoot();
-        static readonly string sConfig = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+        static readonly string sConfig = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
         static readonly Lazy<string> oApi = new Lazy<string>(StartApi);
         static readonly List<string> lApiOutput = new List<string>();
 
@@ -81,7 +81,7 @@ namespace PellaTor.Tests
         public static AppSession AsGuest()
         {
             var o = AtLogin();
-            o.Do("tap Omit");
+            o.Do("tap #btnOmit");
             o.WaitFor("v_Main_Welcome");
             return o;
         }
@@ -120,19 +120,21 @@ namespace PellaTor.Tests
             l.Stop();
             var psi = new ProcessStartInfo("dotnet", Quote(Path.Combine(sRoot, "stubs", "Api", "bin", sConfig, "net10.0", "Api.dll")) + " --urls " + url)
             {
-                RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = Path.Combine(sRoot, "stubs", "Api"),
+                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false, WorkingDirectory = Path.Combine(sRoot, "stubs", "Api"),
             };
             var p = Process.Start(psi);
             p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lApiOutput) lApiOutput.Add(e.Data); };
+            p.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lApiOutput) lApiOutput.Add(e.Data); };
             p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { p.Kill(true); } catch (Exception) { } };
             using (var c = new HttpClient())
-                for (int i = 0; i < 100; i++)
+                for (int i = 0; i < 300 && !p.HasExited; i++)
                 {
                     try { c.GetAsync(url + "v1/client/language").Wait(); return url; }
                     catch (Exception) { Thread.Sleep(200); }
                 }
-            throw new Exception("the API stand-in did not start");
+            throw new Exception("the API stand-in did not start:\n" + ApiOutput);
         }
 
         static string FindRoot()

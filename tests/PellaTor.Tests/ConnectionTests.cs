@@ -133,3 +133,48 @@ namespace PellaTor.Tests
         }
     }
 }
+
+namespace PellaTor.Tests
+{
+    /// <summary>
+    /// c_Connection and the API stand-in agree end to end, one call of each verb.
+    /// </summary>
+    public class ConnectionApiTests
+    {
+        [Fact]
+        public async Task Each_verb_reaches_the_stand_in_and_its_answer_reads_back()
+        {
+            TestHome.Use();
+            c_Config.ApiUrl = AppSession.ApiUrl + "v1/client/";
+            var o = new c_Connection();
+            string email = "verbs" + System.Guid.NewGuid().ToString("N") + "@pellator.example";
+
+            c_JsonResult r = await o.Response_Get("config", new List<c_KeyValue> { new c_KeyValue { Key = "Lang", Value = "en" } });
+            Assert.Equal("2.1.0.2", Newtonsoft.Json.JsonConvert.DeserializeObject<List<c_SystemConfiguration>>(r.data.ToString())[0].Version);
+
+            r = await o.Response_Post("user/register", new List<c_KeyValue> {
+                new c_KeyValue { Key = "Name", Value = "Eva" }, new c_KeyValue { Key = "LastName", Value = "Verbs" },
+                new c_KeyValue { Key = "Email", Value = email }, new c_KeyValue { Key = "Password", Value = "pw 1&2" },
+                new c_KeyValue { Key = "Type", Value = "0" }, new c_KeyValue { Key = "Img", Value = "" } });
+            c_User user = Newtonsoft.Json.JsonConvert.DeserializeObject<c_User>(r.data.ToString());
+            Assert.Equal(email, user.Email);
+
+            r = await o.Response_Put("user/update", new List<c_KeyValue> { new c_KeyValue { Key = "Id", Value = user.Id.ToString() }, new c_KeyValue { Key = "Name", Value = "Evita" } }, default);
+            Assert.True(r.success);
+            string file = Path.Combine(Path.GetTempPath(), "pellator_avatar.jpg");
+            File.WriteAllText(file, "JPEG");
+            r = await o.Response_MultipartPost("user/update", new List<c_KeyValue> { new c_KeyValue { Key = "Id", Value = user.Id.ToString() }, new c_KeyValue { Key = "LastName", Value = "Multi" } },
+                new Plugin.Media.Abstractions.MediaFile(file, () => File.OpenRead(file)));
+            Assert.True(r.success);
+            r = await o.Response_Get("user/" + user.Id, new List<c_KeyValue>());
+            user = Newtonsoft.Json.JsonConvert.DeserializeObject<c_User>(r.data.ToString());
+            Assert.Equal("Evita Multi", user.Name + " " + user.LastName);
+
+            r = await o.Response_Post("user/login", new List<c_KeyValue> { new c_KeyValue { Key = "Email", Value = email }, new c_KeyValue { Key = "Password", Value = "pw 1&2" } });
+            Assert.True(r.success);
+
+            Assert.True((await o.Response_Delete("user/" + user.Id, new List<c_KeyValue>())).success);
+            Assert.False((await o.Response_Get("user/" + user.Id, new List<c_KeyValue>())).success);
+        }
+    }
+}
