@@ -79,16 +79,11 @@ namespace Xamarin.Essentials
         public static List<string> Opened { get; } = new List<string>();
         public static event Action<string> Requested;
 
-        public static Task OpenAsync(string uri)
-        {
-            Opened.Add(uri);
-            Requested?.Invoke(uri);
-            return Task.CompletedTask;
-        }
-
         public static Task OpenAsync(Uri uri)
         {
-            return OpenAsync(uri?.OriginalString);
+            Opened.Add(uri?.OriginalString);
+            Requested?.Invoke(uri?.OriginalString);
+            return Task.CompletedTask;
         }
     }
 
@@ -103,11 +98,6 @@ namespace Xamarin.Essentials
             Opened.Add(uri);
             Requested?.Invoke(uri);
             return Task.CompletedTask;
-        }
-
-        public static Task OpenAsync(Uri uri)
-        {
-            return OpenAsync(uri?.OriginalString);
         }
     }
 }
