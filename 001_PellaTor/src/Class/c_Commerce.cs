@@ -278,8 +278,8 @@ namespace PellaTor.Class
         public c_JsonResult Api_Result { get; set; }
 
         /// <summary>
-        /// Copies only the scalar fields onto this instance so existing references to it see the
-        /// loaded site; the lists are left as they were.
+        /// Copies the scalar fields and the gallery onto this instance so existing references to it
+        /// see the loaded site; the services are left as they were.
         /// </summary>
         private void LoadValues(c_Commerce pvalue)
         {

@@ -87,9 +87,8 @@ namespace PellaTor.Control
 		static void Time_Changed(BindableObject bindable, object oldValue, object newValue)
 		{
 			Item_Event x = (Item_Event)bindable;
-            // "hh" is the 12-hour clock with no AM/PM marker, so a start of 14:05 shows as
-            // "02:05".
-            x.ctl_Time.Text = ((DateTime)newValue).ToString("hh:mm");
+            // The 24-hour clock, as there is no AM/PM marker: a start of 14:05 shows as "14:05".
+            x.ctl_Time.Text = ((DateTime)newValue).ToString("HH:mm");
         }
         void Date_Set()
         {

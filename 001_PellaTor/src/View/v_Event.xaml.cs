@@ -54,7 +54,7 @@ namespace PellaTor.View
             ctl_Section_Title.Score = 0;
 
             ctl_Section_Date.Date = oEvent.Date_Start;
-            ctl_Section_Date.Time = oEvent.Time_Start.ToString("hh:mm");
+            ctl_Section_Date.Time = oEvent.Time_Start.ToString("HH:mm");
             ctl_Section_Date.Address = oEvent.Address;
 
             ctl_Section_Description.Text = oEvent.Description;
