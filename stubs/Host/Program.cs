@@ -138,7 +138,7 @@ namespace Host
             }
             return Innermost(i => i.Texts.Any(t => string.Equals(t?.Trim(), what, StringComparison.OrdinalIgnoreCase)))
                 ?? Innermost(i => i.Texts.Any(t => t != null && t.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0))
-                ?? screen.Items.FirstOrDefault(i => i.Name != null && (i.Name + ".").Split('.').Contains(what, StringComparer.OrdinalIgnoreCase))
+                ?? screen.Items.FirstOrDefault(i => i.Name != null && (string.Equals(i.Name, what, StringComparison.OrdinalIgnoreCase) || i.Name.Split('.').Contains(what, StringComparer.OrdinalIgnoreCase)))
                 ?? screen.Items.FirstOrDefault(i => i.Line.StartsWith(what, StringComparison.OrdinalIgnoreCase));
         }
 
