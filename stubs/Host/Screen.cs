@@ -164,7 +164,8 @@ namespace Host
                 case ImageButton ib: shown = Source(ib.Source); return $"image button {shown}";
                 case Entry en:
                     shown = en.Text;
-                    return $"entry \"{Short(en.Placeholder)}\": \"{(en.IsPassword && !string.IsNullOrEmpty(en.Text) ? new string('*', en.Text.Length) : Short(en.Text))}\"";
+                    return $"entry \"{Short(en.Placeholder)}\": \"{(en.IsPassword && !string.IsNullOrEmpty(en.Text) ? new string('*', en.Text.Length) : Short(en.Text))}\""
+                        + (en.StyleClass?.Any(c => c.EndsWith("_Error")) == true ? " (marked)" : "");   // the error style (red) a phone shows
                 case Editor ed: shown = ed.Text; return $"editor \"{Short(ed.Placeholder)}\": \"{Short(ed.Text)}\"";
                 case CheckBox cb: return $"checkbox [{(cb.IsChecked ? "x" : " ")}]";
                 case Switch sw: return $"switch {(sw.IsToggled ? "on" : "off")}";
