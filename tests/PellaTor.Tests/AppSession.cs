@@ -20,7 +20,7 @@ namespace PellaTor.Tests
     public sealed class AppSession : IDisposable
     {
         static readonly string sRoot = FindRoot();
-        static readonly string sConfig = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+        static readonly string sConfig = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
         static readonly Lazy<string> oApi = new Lazy<string>(StartApi);
         static readonly List<string> lApiOutput = new List<string>();
 
@@ -81,7 +81,7 @@ namespace PellaTor.Tests
         public static AppSession AsGuest()
         {
             var o = AtLogin();
-            o.Do("tap Omit");
+            o.Do("tap #btnOmit");
             o.WaitFor("v_Main_Welcome");
             return o;
         }
