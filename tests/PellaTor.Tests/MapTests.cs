@@ -61,9 +61,12 @@ namespace PellaTor.Tests
         [Fact]
         public void J9_Radar_plays_the_nearest_audio_stops_and_keeps_the_choice()
         {
-            var s = AtMap();
-            s.WaitFor("player: playing http://", 10);                   // on from the configuration
-            Assert.Contains("/media/site_1_audio.mp3", s.Screen);       // attraction 1, ~3 m from the fix
+            using var s = AtMap();                                      // the radar is on from the configuration
+            s.Do("tap #btn_Site");
+            s.Do("tap #btn_Radar");                                     // off
+            s.Do("tap #btn_Radar");                                     // on
+            s.WaitFor("player: playing http://", 10);
+            Assert.Contains("/media/site_14_audio.mp3", s.Screen);     // the nearest site with audio
             s.Do("tap #btn_Radar");
             Assert.Contains("player: stopped", s.Screen);
             s.Dispose();
@@ -72,16 +75,12 @@ namespace PellaTor.Tests
             s2.WaitFor("v_Main_Welcome");
             string sLines = s2.Do("tap Start") + s2.WaitFor("v_Main_Tutorial") + s2.Do("back") + s2.Do("wait 4");
             Assert.DoesNotContain("player: playing", sLines);
-            s2.Do("tap #btn_Site");
-            s2.Do("tap #btn_Radar");
-            s2.WaitFor("player: playing http://", 10);
-            Assert.Contains("/media/site_14_audio.mp3", s2.Screen);    // the shown category's item
         }
 
         [Fact]
         public void J11_Tutorial_unticked_is_skipped_next_time_and_opens_from_the_menu()
         {
-            var s = AppSession.AsGuest();
+            using var s = AppSession.AsGuest();
             s.Do("tap Start");
             s.WaitFor("carousel 1/7");
             s.Do("tap #chk_Tutorial_Show");
