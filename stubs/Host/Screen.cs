@@ -135,6 +135,8 @@ namespace Host
                 LastMap ??= map;
                 int i = 0;
                 foreach (var p in map.Pins) lines.Add(new Line { Depth = depth + 1, Text = $"pin {++i}: {Short(p.Label, 60)}{(string.IsNullOrEmpty(p.Address) ? "" : " - " + Short(p.Address, 60))} ({p.Position.Latitude:0.#####}, {p.Position.Longitude:0.#####})" });
+                i = 0;   // the lines drawn on the map (route paths, directions)
+                foreach (var l in map.Polylines) lines.Add(new Line { Depth = depth + 1, Text = $"line {++i}: {l.Positions.Count} points" });
             }
             if (item == null) return;
             if (own == null && lines.Count == start) { Items.Remove(item); return; }   // nothing to see, so nothing to tap
