@@ -24,10 +24,7 @@ namespace PellaTor.Tests
         /// <summary>Welcome → Start → (tutorial, left with back) → map → Menu.</summary>
         static string OpenMenu(AppSession s)
         {
-            s.Do("tap Start");
-            s.WaitFor("v_Main_Tutorial");
-            s.Do("back");
-            s.WaitFor("page: v_App_Main_Map");
+            s.ToMap();
             s.Do("tap #btn_Menu");
             return s.WaitFor("page: v_App_Main_Menu");
         }
@@ -66,10 +63,7 @@ namespace PellaTor.Tests
             s.Do("tap #ctl_Menu_11");
             s.WaitFor("page: v_User_Login");
 
-            s.Do("type #User_Email ana@pellator.example");
-            s.Do("type #User_Password secret1");
-            s.Do("tap #btnLogin");
-            s.WaitFor("page: v_Main_Welcome");
+            s.SignIn();
             menu = OpenMenu(s);
             Assert.Contains("\"Ana Quispe\"", menu);
             Assert.Contains("\"ana@pellator.example\"", menu);

@@ -86,6 +86,26 @@ namespace PellaTor.Tests
             return o;
         }
 
+        /// <summary>On the login page: signs in as the seed's ana@pellator.example, to Welcome.</summary>
+        public AppSession SignIn()
+        {
+            Do("type #User_Email ana@pellator.example");
+            Do("type #User_Password secret1");
+            Do("tap #btnLogin");
+            WaitFor("page: v_Main_Welcome");
+            return this;
+        }
+
+        /// <summary>From Welcome: Start, the first-time tutorial left with back, the map.</summary>
+        public AppSession ToMap()
+        {
+            Do("tap Start");
+            WaitFor("page: v_Main_Tutorial");
+            Do("back");
+            WaitFor("page: v_App_Main_Map");
+            return this;
+        }
+
         string ReadUntil(string Marker, int Seconds)
         {
             DateTime dEnd = DateTime.UtcNow.AddSeconds(Seconds);

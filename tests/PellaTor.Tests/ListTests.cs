@@ -11,15 +11,7 @@ namespace PellaTor.Tests
     public class ListTests
     {
         /// <summary>The guest's map, past the first-time tutorial.</summary>
-        static AppSession AtMap()
-        {
-            var s = AppSession.AsGuest();
-            s.Do("tap Start");
-            s.WaitFor("v_Main_Tutorial");
-            s.Do("back");
-            s.WaitFor("=== page: v_App_Main_Map");
-            return s;
-        }
+        static AppSession AtMap() => AppSession.AsGuest().ToMap();
 
         /// <summary>Waits (in steps of one second) until the screen no longer shows Text.</summary>
         static void WaitGone(AppSession s, string Text, int Seconds = 10)

@@ -12,10 +12,7 @@ namespace PellaTor.Tests
         /// <summary>Welcome → Start → the tutorial (first open) → back: the map with attractions.</summary>
         static AppSession AtMap()
         {
-            var s = AppSession.AsGuest();
-            s.Do("tap Start");
-            s.WaitFor("v_Main_Tutorial");
-            s.Do("back");
+            var s = AppSession.AsGuest().ToMap();
             s.WaitFor("Sacsayhuamán");
             return s;
         }

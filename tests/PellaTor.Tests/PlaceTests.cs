@@ -15,9 +15,7 @@ namespace PellaTor.Tests
         /// over the site's), Attractions, the Sacsayhuamán pin (site 4), its card.</summary>
         static void OpenSiteFour(AppSession s)
         {
-            s.Do("tap Start");
-            s.WaitFor("page: v_Main_Tutorial");
-            s.Do("back");
+            s.ToMap();
             s.Do("tap #btn_Radar");
             s.Do("tap #btn_Atractive");
             string pin = Regex.Match(s.WaitFor("Sacsayhuamán ("), @"pin (\d+): Sacsayhuamán").Groups[1].Value;
@@ -73,11 +71,7 @@ namespace PellaTor.Tests
         [Fact]
         public void J13_download_saves_the_site_and_Downloads_lists_opens_and_deletes_it()
         {
-            using var s = AppSession.AtLogin();
-            s.Do("type #User_Email ana@pellator.example");
-            s.Do("type #User_Password secret1");
-            s.Do("tap #btnLogin");
-            s.WaitFor("page: v_Main_Welcome");
+            using var s = AppSession.AtLogin().SignIn();
             OpenSiteFour(s);
 
             s.Do("tap Download");

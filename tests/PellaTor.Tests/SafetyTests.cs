@@ -9,25 +9,10 @@ namespace PellaTor.Tests
     /// </summary>
     public class SafetyTests
     {
-        /// <summary>From Welcome: Start, leave the tutorial, the map.</summary>
-        static void ToMap(AppSession s)
-        {
-            s.Do("tap Start");
-            s.WaitFor("page: v_Main_Tutorial");
-            s.Do("back");
-            s.WaitFor("page: v_App_Main_Map");
-        }
-
         /// <summary>Ana signed in, on the map.</summary>
         static AppSession AnaOnMap()
         {
-            var s = AppSession.AtLogin();
-            s.Do("type #User_Email ana@pellator.example");
-            s.Do("type #User_Password secret1");
-            s.Do("tap #btnLogin");
-            s.WaitFor("page: v_Main_Welcome");
-            ToMap(s);
-            return s;
+            return AppSession.AtLogin().SignIn().ToMap();
         }
 
         static string[] ApiLines(int From) => AppSession.ApiOutput.Split('\n').Skip(From).ToArray();
@@ -36,7 +21,7 @@ namespace PellaTor.Tests
         public void J22_panic_shows_police_sends_the_alert_and_the_fix_every_10_s_and_dials_the_stored_numbers()
         {
             using var s = AppSession.AsGuest();
-            ToMap(s);
+            s.ToMap();
             int iFrom = AppSession.ApiOutput.Split('\n').Length;
             s.Do("tap #btn_Panic");
             s.WaitFor("popup: v_PopUp_Panic");
@@ -54,7 +39,7 @@ namespace PellaTor.Tests
         public void J22_Cancel_on_the_countdown_sends_nothing()
         {
             using var s = AppSession.AsGuest();
-            ToMap(s);
+            s.ToMap();
             int iFrom = AppSession.ApiOutput.Split('\n').Length;
             s.Do("tap #btn_Panic");
             s.WaitFor("popup: v_PopUp_Panic");
@@ -77,7 +62,7 @@ namespace PellaTor.Tests
             s.WaitFor("alert: Change language");
             Assert.Contains("page: v_Main_Splash", s.Do("ok"));
             s.WaitFor("page: v_Main_Welcome");
-            ToMap(s);
+            s.ToMap();
             s.WaitFor("Catedral del Cusco");
         }
 
