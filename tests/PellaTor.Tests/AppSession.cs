@@ -65,7 +65,7 @@ namespace PellaTor.Tests
         public string WaitFor(string Text, int Seconds = 20)
         {
             for (int i = 0; i < Seconds && !Screen.Contains(Text); i++) Do("wait 1");
-            Assert.Contains(Text, Screen);
+            Assert.True(Screen.Contains(Text), "not shown: " + Text + "\n" + Screen);
             return Screen;
         }
 
@@ -103,6 +103,16 @@ namespace PellaTor.Tests
             WaitFor("page: v_Main_Tutorial");
             Do("back");
             WaitFor("page: v_App_Main_Map");
+            return this;
+        }
+
+        /// <summary>On the map: taps a category button until the pin labelled Pin shows (a tap
+        /// while a load still holds the buttons disabled, or before the cache is filled, shows
+        /// nothing new).</summary>
+        public AppSession Category(string Button, string Pin)
+        {
+            for (int i = 0; i < 5 && !Do("tap " + Button).Contains(": " + Pin + " ("); i++) Do("wait 2");
+            WaitFor(": " + Pin + " (");
             return this;
         }
 

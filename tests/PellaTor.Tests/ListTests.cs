@@ -24,7 +24,7 @@ namespace PellaTor.Tests
         public void J17_SiteList_LoadMore_Card_And_Search()
         {
             using var s = AtMap();
-            s.Do("tap #btn_Site");
+            s.Category("#btn_Site", "Portal de Panes");
             s.Do("tap #btn_More");
             s.WaitFor("Hatun Rumiyoq Street");
             Assert.Contains("=== page: v_Site_List", s.Screen);
@@ -53,7 +53,7 @@ namespace PellaTor.Tests
         public void J18_CommerceList_Chips_LoadMore_And_Search()
         {
             using var s = AtMap();
-            s.Do("tap #btn_Restaurant");
+            s.Category("#btn_Restaurant", "Café Qosqo");
             s.Do("tap #btn_More");
             s.WaitFor("Kusikuy Kitchen");
             Assert.Contains("=== page: v_Commerce_List", s.Screen);
@@ -82,7 +82,7 @@ namespace PellaTor.Tests
         public void J19_Restaurant_Gallery_Menus_And_Dishes()
         {
             using var s = AtMap();
-            s.Do("tap #btn_Restaurant");
+            s.Category("#btn_Restaurant", "Café Qosqo");
             s.Do("tap #btn_More");
             s.WaitFor("Chicha Andina");
             s.Do("tap Chicha Andina");
@@ -104,7 +104,7 @@ namespace PellaTor.Tests
         public void J20_Hotel_Gallery_And_Rooms()
         {
             using var s = AtMap();
-            s.Do("tap #btn_Hotel");
+            s.Category("#btn_Hotel", "Hotel Plaza Real");
             s.Do("tap #btn_More");
             s.WaitFor("Hotel Inti Wasi");
             s.Do("tap Hotel Inti Wasi");

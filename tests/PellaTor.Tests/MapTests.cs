@@ -12,8 +12,7 @@ namespace PellaTor.Tests
         /// <summary>Welcome → Start → the tutorial (first open) → back: the map with attractions.</summary>
         static AppSession AtMap()
         {
-            var s = AppSession.AsGuest().ToMap();
-            s.WaitFor("Sacsayhuamán");
+            var s = AppSession.AsGuest().ToMap().Category("#btn_Atractive", "Sacsayhuamán");
             return s;
         }
 
@@ -24,16 +23,14 @@ namespace PellaTor.Tests
         public void J7_Hotel_pins_open_the_hotel_and_a_locked_attraction_opens_the_purchase_page()
         {
             using var s = AtMap();
-            s.Do("tap #btn_Hotel");
-            s.WaitFor("Hotel Plaza Real");
+            s.Category("#btn_Hotel", "Hotel Plaza Real");
             s.Do("pin " + Pin(s, "Hotel Plaza Real"));
             Assert.Contains("\"Boutique hotel\"", s.Screen);           // the summary card
             s.Do("tap #ctl_Menu_Summary");
             s.WaitFor("v_Commerce_Hotel");
 
             s.Do("back");
-            s.Do("tap #btn_Atractive");
-            s.WaitFor("Q'enqo");
+            s.Category("#btn_Atractive", "Q'enqo");
             s.Do("pin " + Pin(s, "Q'enqo"));                           // attraction 5, locked
             Assert.Contains("\"Archaeological park\"", s.Screen);
             s.Do("tap #ctl_Menu_Summary");
@@ -59,7 +56,7 @@ namespace PellaTor.Tests
         public void J9_Radar_plays_the_nearest_audio_stops_and_keeps_the_choice()
         {
             using var s = AtMap();                                      // the radar is on from the configuration
-            s.Do("tap #btn_Site");
+            s.Category("#btn_Site", "Portal de Panes");
             s.Do("tap #btn_Radar");                                     // off
             s.Do("tap #btn_Radar");                                     // on
             s.WaitFor("player: playing http://", 10);

@@ -17,8 +17,7 @@ namespace PellaTor.Tests
         {
             s.ToMap();
             s.Do("tap #btn_Radar");
-            // a tap while the first load still holds the category buttons disabled is ignored
-            for (int i = 0; i < 3 && !s.Do("tap #btn_Atractive").Contains("Sacsayhuamán ("); i++) s.Do("wait 2");
+            s.Category("#btn_Atractive", "Sacsayhuamán");
             string pin = Regex.Match(s.WaitFor("Sacsayhuamán ("), @"pin (\d+): Sacsayhuamán").Groups[1].Value;
             s.Do("pin " + pin);
             s.Do("tap #ctl_Menu_Summary");
