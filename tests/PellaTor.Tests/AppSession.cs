@@ -111,7 +111,18 @@ namespace PellaTor.Tests
         /// nothing new).</summary>
         public AppSession Category(string Button, string Pin)
         {
-            for (int i = 0; i < 5 && !Do("tap " + Button).Contains(": " + Pin + " ("); i++) Do("wait 2");
+            for (int i = 0; i < 6 && !Do("tap " + Button).Contains(": " + Pin + " ("); i++)
+            {
+                // The map's cache reload stops at the first row it fails to write (a busy
+                // database); a new map page (menu, Home) reloads it.
+                if (i != 2) { Do("wait 2"); continue; }
+                Do("tap #btn_Menu");
+                WaitFor("page: v_App_Main_Menu");
+                Do("tap #ctl_Menu_01");
+                Do("wait 2");
+                if (Screen.Contains("page: v_Main_Tutorial")) Do("back");
+                WaitFor("page: v_App_Main_Map");
+            }
             WaitFor(": " + Pin + " (");
             return this;
         }
