@@ -50,7 +50,7 @@ namespace PellaTor.Tests
         }
 
         [Fact]
-        public void J24_a_new_language_is_confirmed_stored_restarts_the_app_and_later_calls_send_it()
+        public void J24_a_new_language_is_confirmed_stored_restarts_the_app_in_it_and_later_calls_send_it()
         {
             using var s = AnaOnMap();
             s.Do("tap #btn_Menu");
@@ -61,8 +61,10 @@ namespace PellaTor.Tests
             s.Do("tap Español");
             s.WaitFor("alert: Change language");
             Assert.Contains("page: v_Main_Splash", s.Do("ok"));
-            s.WaitFor("page: v_Main_Welcome");
-            s.ToMap();
+            Assert.Contains("\"Bienvenido\"", s.WaitFor("page: v_Main_Welcome"));
+            s.Do("tap Empezar");
+            s.WaitFor("page: v_Main_Tutorial");
+            s.Do("back");
             s.WaitFor("Catedral del Cusco");
         }
 
