@@ -96,10 +96,11 @@ namespace PellaTor.Tests
             return this;
         }
 
-        /// <summary>From Welcome: Start, the first-time tutorial left with back, the map.</summary>
-        public AppSession ToMap()
+        /// <summary>From Welcome: Start (its text in the app's language), the first-time
+        /// tutorial left with back, the map.</summary>
+        public AppSession ToMap(string Start = "Start")
         {
-            Do("tap Start");
+            Do("tap " + Start);
             WaitFor("page: v_Main_Tutorial");
             Do("back");
             WaitFor("page: v_App_Main_Map");

@@ -62,9 +62,7 @@ namespace PellaTor.Tests
             s.WaitFor("alert: Change language");
             Assert.Contains("page: v_Main_Splash", s.Do("ok"));
             Assert.Contains("\"Bienvenido\"", s.WaitFor("page: v_Main_Welcome"));
-            s.Do("tap Empezar");
-            s.WaitFor("page: v_Main_Tutorial");
-            s.Do("back");
+            s.ToMap("Empezar");
             s.WaitFor("Catedral del Cusco");
         }
 
