@@ -7,6 +7,7 @@ using System.Net.Http;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -127,6 +128,9 @@ namespace PellaTor.Tests
             WaitFor(": " + Pin + " (");
             return this;
         }
+
+        /// <summary>The number the host gives the pin labelled Title on the shown screen.</summary>
+        public string Pin(string Title) => Regex.Match(Screen, @"pin (\d+): " + Regex.Escape(Title) + " ").Groups[1].Value;
 
         string ReadUntil(string Marker, int Seconds)
         {

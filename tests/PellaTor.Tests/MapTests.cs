@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace PellaTor.Tests
@@ -10,28 +9,21 @@ namespace PellaTor.Tests
     public class MapTests
     {
         /// <summary>Welcome → Start → the tutorial (first open) → back: the map with attractions.</summary>
-        static AppSession AtMap()
-        {
-            var s = AppSession.AsGuest().ToMap().Category("#btn_Atractive", "Sacsayhuamán");
-            return s;
-        }
-
-        /// <summary>The number the host gives the pin labelled Title on the shown screen.</summary>
-        static string Pin(AppSession s, string Title) => Regex.Match(s.Screen, @"pin (\d+): " + Regex.Escape(Title) + " ").Groups[1].Value;
+        static AppSession AtMap() => AppSession.AsGuest().ToMap().Category("#btn_Atractive", "Sacsayhuamán");
 
         [Fact]
         public void J7_Hotel_pins_open_the_hotel_and_a_locked_attraction_opens_the_purchase_page()
         {
             using var s = AtMap();
             s.Category("#btn_Hotel", "Hotel Plaza Real");
-            s.Do("pin " + Pin(s, "Hotel Plaza Real"));
+            s.Do("pin " + s.Pin("Hotel Plaza Real"));
             Assert.Contains("\"Boutique hotel\"", s.Screen);           // the summary card
             s.Do("tap #ctl_Menu_Summary");
             s.WaitFor("v_Commerce_Hotel");
 
             s.Do("back");
             s.Category("#btn_Atractive", "Q'enqo");
-            s.Do("pin " + Pin(s, "Q'enqo"));                           // attraction 5, locked
+            s.Do("pin " + s.Pin("Q'enqo"));                            // attraction 5, locked
             Assert.Contains("\"Archaeological park\"", s.Screen);
             s.Do("tap #ctl_Menu_Summary");
             s.WaitFor("v_Purchase");

@@ -18,8 +18,7 @@ namespace PellaTor.Tests
             s.ToMap();
             s.Do("tap #btn_Radar");
             s.Category("#btn_Atractive", "Sacsayhuamán");
-            string pin = Regex.Match(s.WaitFor("Sacsayhuamán ("), @"pin (\d+): Sacsayhuamán").Groups[1].Value;
-            s.Do("pin " + pin);
+            s.Do("pin " + s.Pin("Sacsayhuamán"));
             s.Do("tap #ctl_Menu_Summary");
             s.WaitFor("page: v_Site");
             s.WaitFor("\"Routes\"");
