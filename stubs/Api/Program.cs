@@ -63,19 +63,19 @@ DateTime? Day(string s) => DateTime.TryParseExact(s, new[] { "yyyy-MM-dd", "yyyy
 On("GET", "config", r => List(new[] { db.Config }, "config", r));
 On("GET", "language", r => List(db.Languages, "language", r));
 
-// ---- users (passwords are checked, never returned)
+// ---- users (passwords are checked as sent, spaces included, and never returned)
 
 On("POST", "user/login", r =>
 {
     var u = db.User(r.S("Email"));
     if (u == null) return Fail(462, "No account with this e-mail");
-    if (Str(u, "Password") == "" || Str(u, "Password") != r.S("Password").Trim()) return Fail(463, "Wrong password");
+    if (Str(u, "Password") == "" || Str(u, "Password") != r.S("Password")) return Fail(463, "Wrong password");
     return Ok(db.Out(u, "user", r.Lang));
 });
 On("POST", "user/register", r =>
 {
-    string email = r.S("Email").Trim(), password = r.S("Password").Trim();
-    if (!email.Contains('@') || password == "") return Fail(400, "E-mail and password are required");
+    string email = r.S("Email").Trim(), password = r.S("Password");
+    if (!email.Contains('@') || password.Trim() == "") return Fail(400, "E-mail and password are required");
     if (db.User(email) != null) return Fail(460, "This e-mail is already registered");
     var u = new JsonObject
     {
@@ -104,9 +104,9 @@ On("POST,PUT", "user/password", r =>
 {
     var u = db.User(r.S("Email"));
     if (u == null) return Fail(404, "No account with this e-mail");
-    if (Str(u, "Password") != r.S("Password").Trim()) return Fail(400, "The current password is wrong");
+    if (Str(u, "Password") != r.S("Password")) return Fail(400, "The current password is wrong");
     if (r.S("Password_New").Trim() == "") return Fail(400, "The new password is empty");
-    u["Password"] = r.S("Password_New").Trim();
+    u["Password"] = r.S("Password_New");
     return Ok(null);
 });
 On("POST", "user/reset", r =>

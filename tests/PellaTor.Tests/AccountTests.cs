@@ -1,4 +1,6 @@
 using System;
+using System.Net.Http;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace PellaTor.Tests
@@ -30,7 +32,7 @@ namespace PellaTor.Tests
         }
 
         [Fact]
-        public void J2_sign_in_marks_a_malformed_email_clears_a_wrong_password_and_reaches_Welcome()
+        public void J2_sign_in_marks_a_malformed_email_clears_a_wrong_password_and_reaches_Welcome_with_the_password_as_typed()
         {
             using var s = AppSession.AtLogin();
             s.Do("type #User_Email ana@pellator");
@@ -48,6 +50,15 @@ namespace PellaTor.Tests
             s.Do("type #User_Password secret1");
             s.Do("tap #btnLogin");
             s.WaitFor("page: v_Main_Welcome");
+
+            // a password that starts with a space is sent as typed
+            string email = "sp" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@pellator.example";
+            AppSession.CallApi(HttpMethod.Post, "user/register", ("Email", email), ("Password", " pw1"), ("Name", "Sol"));
+            using var s2 = AppSession.AtLogin();
+            s2.Do("type #User_Email " + email);
+            s2.Do("type #User_Password  pw1");
+            s2.Do("tap #btnLogin");
+            s2.WaitFor("page: v_Main_Welcome");
         }
 
         [Fact]
@@ -103,7 +114,7 @@ namespace PellaTor.Tests
         }
 
         [Fact]
-        public void J23_account_update_profile_change_password_and_delete()
+        public void J23_account_update_profile_change_password_and_delete_and_a_failed_delete_shows_an_error()
         {
             using var s = AtLoginQuick();
             string email = "acc" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@pellator.example";
@@ -160,6 +171,25 @@ namespace PellaTor.Tests
             s.Do("type #User_Password pw2");
             s.Do("tap #btnLogin");
             s.WaitFor("Login failed");
+
+            // an account already removed elsewhere: the failed delete shows an error and leaves
+            // no loading popup open
+            string email2 = "del" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@pellator.example";
+            string sId = Regex.Match(AppSession.CallApi(HttpMethod.Post, "user/register", ("Email", email2), ("Password", "pw1"), ("Name", "Dina")), "\"Id\":(\\d+)").Groups[1].Value;
+            using var s2 = AtLoginQuick();
+            s2.Do("type #User_Email " + email2);
+            s2.Do("type #User_Password pw1");
+            s2.Do("tap #btnLogin");
+            s2.WaitFor("page: v_Main_Welcome");
+            OpenMenu(s2);
+            s2.Do("tap #ctl_Menu_02");
+            s2.WaitFor("\"" + email2 + "\"");
+            AppSession.CallApi(HttpMethod.Delete, "user/" + sId);
+            s2.Do("tap #ctl_Content");
+            s2.WaitFor("alert: ");
+            s2.Do("ok");
+            s2.WaitFor("Something went wrong");
+            Assert.Contains("page: v_User_Index", s2.Do("tap OK"));
         }
     }
 }

@@ -115,8 +115,7 @@ namespace PellaTor.Tests
         {
             for (int i = 0; i < 6 && !Do("tap " + Button).Contains(": " + Pin + " ("); i++)
             {
-                // The map's cache reload stops at the first row it fails to write (a busy
-                // database); a new map page (menu, Home) reloads it.
+                // A new map page (menu, Home) reloads the map's cache.
                 if (i != 2) { Do("wait 2"); continue; }
                 Do("tap #btn_Menu");
                 WaitFor("page: v_App_Main_Menu");
@@ -128,6 +127,23 @@ namespace PellaTor.Tests
             WaitFor(": " + Pin + " (");
             return this;
         }
+
+        /// <summary>Calls the API stand-in directly, as another device would (a form body for POST),
+        /// and returns the answer's body.</summary>
+        public static string CallApi(HttpMethod Verb, string Method, params (string Key, string Value)[] Form)
+        {
+            using var c = new HttpClient();
+            var oRequest = new HttpRequestMessage(Verb, ApiUrl + "v1/client/" + Method);
+            if (Verb == HttpMethod.Post) oRequest.Content = new FormUrlEncodedContent(Form.ToDictionary(f => f.Key, f => f.Value));
+            return c.Send(oRequest).Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>How many files the host process holds open on the app's database.</summary>
+        public int DatabaseHandles() => Directory.GetFiles("/proc/" + oHost.Id + "/fd").Count(f =>
+        {
+            try { return File.ResolveLinkTarget(f, false)?.FullName.EndsWith("DBRenreRen.db") == true; }
+            catch (IOException) { return false; }
+        });
 
         /// <summary>The number the host gives the pin labelled Title on the shown screen.</summary>
         public string Pin(string Title) => Regex.Match(Screen, @"pin (\d+): " + Regex.Escape(Title) + " ").Groups[1].Value;

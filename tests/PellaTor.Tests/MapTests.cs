@@ -45,7 +45,7 @@ namespace PellaTor.Tests
         }
 
         [Fact]
-        public void J9_Radar_plays_the_nearest_audio_stops_and_keeps_the_choice()
+        public void J9_Radar_plays_the_nearest_audio_stops_and_keeps_the_choice_on_one_database_connection()
         {
             using var s = AtMap();                                      // the radar is on from the configuration
             s.Category("#btn_Site", "Portal de Panes");
@@ -53,6 +53,7 @@ namespace PellaTor.Tests
             s.Do("tap #btn_Radar");                                     // on
             s.WaitFor("player: playing http://", 10);
             Assert.Contains("/media/site_14_audio.mp3", s.Screen);     // the nearest site with audio
+            Assert.Equal(1, s.DatabaseHandles());                       // the radar's polls share it
             s.Do("tap #btn_Radar");
             Assert.Contains("player: stopped", s.Screen);
             s.Dispose();

@@ -52,8 +52,11 @@ namespace PellaTor.Tests
             s.Do("tap " + ItemOf(page, "gallery_41_thumb"));
             Assert.Contains("carousel 1/2", s.WaitFor("page: v_Gallery ==="));
             s.Do("back");
+            s.Do("tap " + ItemOf(page, "gallery_42_thumb"));                // after two 360 items
+            Assert.Contains("carousel 2/2", s.WaitFor("page: v_Gallery ==="));
+            s.Do("back");
             s.Do("tap " + ItemOf(page, "pano_43_thumb"));
-            Assert.Contains("?Type=1&Lang=1&URL=http://127.0.0.1", s.WaitFor("page: v_Gallery_360"));
+            Assert.Contains("?Type=1&Lang=1&URL=http%3A%2F%2F127.0.0.1%3A", s.WaitFor("page: v_Gallery_360"));
             Assert.Contains("pano_43_large.jpg", s.Screen);
             s.Do("back");
 

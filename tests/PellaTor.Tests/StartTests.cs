@@ -52,12 +52,21 @@ namespace PellaTor.Tests
         }
 
         [Fact]
-        public void J6_offline_Welcome_shows_the_no_internet_message()
+        public void J6_offline_Welcome_shows_the_no_internet_message_and_keeps_the_stored_languages()
         {
             string home;
-            using (var s = AppSession.AsGuest()) home = s.Home;
-            using (var s = new AppSession(home, ("PELLATOR_NET", "off")))
+            using (var s = AppSession.AsGuest())
+            {
+                s.Do("wait 2");
+                home = s.Home;
+            }
+            // offline, the API can't be reached either
+            using (var s = new AppSession(home, ("PELLATOR_NET", "off"), ("PELLATOR_API", "http://127.0.0.1:1/")))
+            {
                 s.WaitFor("No internet connection");
+                using (var db = Database(s))
+                    Assert.Equal(new[] { "en", "es" }, db.Query<c_Language.TLanguage>("SELECT * FROM TLanguage").Select(l => l.Code).OrderBy(c => c));
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 using PellaTor.Class;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -99,10 +100,10 @@ namespace PellaTor.Class
                 List<c_KeyValue> oList = new List<c_KeyValue>()
                 {
                     
-                    new c_KeyValue(){Key="Score",Value=Score.ToString()},
+                    new c_KeyValue(){Key="Score",Value=Score.ToString(CultureInfo.InvariantCulture)},
                     new c_KeyValue(){Key="Title",Value=Title.ToString()},
                     new c_KeyValue(){Key="Description",Value=Description.ToString()},
-                    new c_KeyValue(){Key="Visit_Date",Value=Visit_Date.ToString("yyyy-MM-dd HH:mm:ss")},
+                    new c_KeyValue(){Key="Visit_Date",Value=Visit_Date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)},
                     new c_KeyValue(){Key="Site",Value=Id_Site.ToString()},
                     new c_KeyValue(){Key="User",Value=UserId}
                 };
@@ -132,10 +133,10 @@ namespace PellaTor.Class
                 List<c_KeyValue> oList = new List<c_KeyValue>()
                 {
                     new c_KeyValue(){Key="Id",Value=Id.ToString()},
-                    new c_KeyValue(){Key="Score",Value=Score.ToString()},
+                    new c_KeyValue(){Key="Score",Value=Score.ToString(CultureInfo.InvariantCulture)},
                     new c_KeyValue(){Key="Title",Value=Title.ToString()},
                     new c_KeyValue(){Key="Description",Value=Description.ToString()},
-                    new c_KeyValue(){Key="Visit_Date",Value=Visit_Date.ToString("yyyy-MM-dd HH:mm:ss")}
+                    new c_KeyValue(){Key="Visit_Date",Value=Visit_Date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)}
                 };
 
                 c_JsonResult api_result = await oConnection.Response_Put("scoreSite", oList, cancellationtoken);

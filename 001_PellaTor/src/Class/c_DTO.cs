@@ -507,7 +507,7 @@ namespace PellaTor.Class
             {
                 List<c_KeyValue> Params = new List<c_KeyValue>() {
                 new c_KeyValue() { Key = "Panic", Value = Id.ToString() },
-                new c_KeyValue() { Key = "Date", Value = Date.ToString("yyyy-MM-dd HH:mm:ss") },
+                new c_KeyValue() { Key = "Date", Value = Date.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) },
                 new c_KeyValue() { Key = "Lat", Value = Lat.ToString(System.Globalization.CultureInfo.InvariantCulture) },
                 new c_KeyValue() { Key = "Lon", Value = Lon.ToString(System.Globalization.CultureInfo.InvariantCulture) }
             };
@@ -548,12 +548,12 @@ namespace PellaTor.Class
         {
             try
             {
-                // Errors while creating the table are ignored, so later queries fail if the table
-                // was never created.
+                // Errors while creating the table are passed on to the caller.
                 oLocal.db.CreateTable<TPathOffline>();
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -898,8 +898,7 @@ namespace PellaTor.Class
         }
 
         /// <summary>
-        /// Price is not copied, so an instance filled by Api_Index keeps its previous Price. Every
-        /// other public data property is taken from the server item.
+        /// Every public data property is taken from the server item.
         /// </summary>
         private void LoadValues(c_Product pvalue)
         {
@@ -908,6 +907,7 @@ namespace PellaTor.Class
             this.Img = pvalue.Img;
             this.Img_Thumb = pvalue.Img_Thumb;
             this.Img_Large = pvalue.Img_Large;
+            this.Price = pvalue.Price;
             this.Score = pvalue.Score;
             this.Type = pvalue.Type;
             this.TypeTitle = pvalue.TypeTitle;

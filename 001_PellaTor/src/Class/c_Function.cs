@@ -411,14 +411,13 @@ namespace PellaTor.Class
         #region Delay
         /// <summary>
         /// Debounce helper: it runs method after timeDelay ms on the caller's synchronization
-        /// context, and a cancelled delay skips the run. The token parameter is exchanged for a
-        /// fresh source and the old one is cancelled.
+        /// context, and a cancelled delay skips the run. The caller's token source is exchanged
+        /// for a fresh one and the old one is cancelled, so only the last call of a burst runs.
         /// </summary>
-        public void MethodLockedSync(Action method, double timeDelay = 500, CancellationTokenSource Token = null)
+        public void MethodLockedSync(Action method, double timeDelay, ref CancellationTokenSource Token)
         {
-            // Token is passed by value, so the new source lives only inside this call. A null
-            // argument makes Cancel throw.
-            Interlocked.Exchange(ref Token, new CancellationTokenSource()).Cancel();
+            // Token is passed by reference, so the caller keeps the new source for its next call.
+            Interlocked.Exchange(ref Token, new CancellationTokenSource())?.Cancel();
             Task.Delay(TimeSpan.FromMilliseconds(timeDelay), Token.Token).ContinueWith(_ =>
             {
                 method();

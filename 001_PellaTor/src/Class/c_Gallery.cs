@@ -46,11 +46,13 @@ namespace PellaTor.Class
         {
             try
             {
-                // Errors are swallowed, so a failed creation only shows up on later queries.
+                // A failed creation is passed on to the caller, which would only fail later on
+                // the missing table.
                 Local.db.CreateTable<TGalleryOffline>();
             }
             catch (Exception e)
             {
+                throw;
             }
         }
 

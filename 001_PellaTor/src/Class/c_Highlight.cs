@@ -38,12 +38,13 @@ namespace PellaTor.Class
         {
             try
             {
-                // Any failure creating the table is swallowed, so callers get no signal that the
-                // table is missing.
+                // Any failure creating the table is passed on, so callers learn that the table is
+                // missing.
                 Local.db.CreateTable<THighlightOffline>();
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public bool Local_Insert()

@@ -39,11 +39,12 @@ namespace PellaTor.Class
         {
             try
             {
-                // Failures are swallowed, so a missing table only surfaces on later queries.
+                // Failures are passed on, rather than surfacing only on later queries.
                 oLocal.db.CreateTable<TLanguage>();
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public bool Local_Insert(c_Language item)
@@ -168,12 +169,15 @@ namespace PellaTor.Class
         {
             try
             {
-                // The API is fetched before touching the cache, so a network failure leaves
-                // existing languages in place.
+                // The API is fetched before touching the cache, and a failed call gives an empty
+                // list, which leaves the existing languages in place.
                 List<c_Language> ah = await Api_List();
-                // Redundant with the delete inside Local_InsertAll, but harmless.
-                this.Local_DeleteAll();
-                this.Local_InsertAll(ah);
+                if (ah.Count > 0)
+                {
+                    // Redundant with the delete inside Local_InsertAll, but harmless.
+                    this.Local_DeleteAll();
+                    this.Local_InsertAll(ah);
+                }
             }
             catch (Exception)
             {

@@ -10,11 +10,13 @@ namespace PellaTor.Class
     /// </summary>
     public class c_Local
     {
+        static SQLiteConnection pdb;
+
         /// <summary>
-        /// Every read of db or dbAsync opens a new connection, so callers repeating db.X get
-        /// separate connections each time.
+        /// db is the app's one connection, opened on first use and kept open for every caller;
+        /// each read of dbAsync makes a new async connection.
         /// </summary>
-        public SQLiteConnection db { get { return this.GetConnection(); } }
+        public SQLiteConnection db { get { return pdb ?? (pdb = this.GetConnection()); } }
         public SQLiteAsyncConnection dbAsync { get { return this.GetConnectionAsync(); } }
 
         protected string GetPath() {

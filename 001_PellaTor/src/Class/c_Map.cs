@@ -688,14 +688,16 @@ namespace PellaTor.Class
                     new c_KeyValue() { Key = "State", Value = IdState.ToString() },
                     new c_KeyValue() { Key = "Lang", Value = Lang.ToString() } };
 
-                Api_Result = await oConnection.Response_Get("site/map", lParameters, cancellationtoken);
+                // The three lists are fetched at the same time, so each reads its own result
+                // rather than the shared Api_Result.
+                c_JsonResult oResult = await oConnection.Response_Get("site/map", lParameters, cancellationtoken);
 
                 List<c_MapItem> lMapItem = new List<c_MapItem>();
 
                 // When the call reports failure, the result is an empty list rather than an error.
-                if (Api_Result.success)
+                if (oResult.success)
                 {
-                    lMapItem = JsonConvert.DeserializeObject<List<c_MapItem>>(Api_Result.data.ToString());
+                    lMapItem = JsonConvert.DeserializeObject<List<c_MapItem>>(oResult.data.ToString());
                 }
 
                 return lMapItem;
@@ -714,13 +716,15 @@ namespace PellaTor.Class
                     new c_KeyValue() { Key = "State", Value = StateId.ToString() },
                     new c_KeyValue() { Key = "Lang", Value = Lang.ToString() } };
 
-                Api_Result = await oConnection.Response_Get("place/map", lParameters, cancellationtoken);
+                c_JsonResult oResult = await oConnection.Response_Get("place/map", lParameters, cancellationtoken);
 
                 var lMapItem = new List<c_MapItem>();
 
-                // The success flag is not checked here, so the data is deserialised regardless of
-                // success.
-                return JsonConvert.DeserializeObject<List<c_MapItem>>(Api_Result.data.ToString());
+                // As for sites, a failed call gives an empty list.
+                if (oResult.success)
+                    lMapItem = JsonConvert.DeserializeObject<List<c_MapItem>>(oResult.data.ToString());
+
+                return lMapItem;
             }
             catch
             { throw; }
@@ -734,11 +738,14 @@ namespace PellaTor.Class
                     new c_KeyValue() { Key = "State", Value = StateId.ToString() },
                     new c_KeyValue() { Key = "Lang", Value = Lang.ToString() } };
 
-                Api_Result = await oConnection.Response_Get("commerce/map", lParameters, cancellationtoken);
+                c_JsonResult oResult = await oConnection.Response_Get("commerce/map", lParameters, cancellationtoken);
 
                 var lMapItem = new List<c_MapItem>();
 
-                return JsonConvert.DeserializeObject<List<c_MapItem>>(Api_Result.data.ToString());
+                if (oResult.success)
+                    lMapItem = JsonConvert.DeserializeObject<List<c_MapItem>>(oResult.data.ToString());
+
+                return lMapItem;
             }
             catch
             { throw; }
@@ -759,9 +766,8 @@ namespace PellaTor.Class
                     var PlaceList = new List<c_MapItem>();
                     var CommerceList = new List<c_MapItem>();
 
-                    // The three downloads run in parallel and are awaited in order. The site call
-                    // returns an empty list on failure. The place and commerce calls rethrow,
-                    // which skips every insert below, and the outer catch then hides the error.
+                    // The three downloads run in parallel and are awaited in order. A failed call
+                    // returns an empty list, so the other lists are still inserted below.
                     Task<List<c_MapItem>> TaskSiteList = Task.Run(() => Api_GetSiteList(SystemConfiguration.Id_State, Int32.Parse(oLanguageId), cancellationtoken));
 
                     Task<List<c_MapItem>> TaskPlaceList = Task.Run(() => Api_GetPlaceList(SystemConfiguration.Id_State, Int32.Parse(oLanguageId), cancellationtoken));

@@ -94,7 +94,7 @@ namespace PellaTor.Class
                                                 Object[] _item = new Object[] { cItem.Audio_Url, DateTime.Now,cItem.Title, cItem.Img_Large, cItem.Img_Thumb};
                                                 try
                                                 {
-                                                    if (oPlayerList.Exists(x => x[0].ToString() == cItem.Audio_Url) == false)
+                                                    if (oPlayerList.Exists(x => (string)x[0] == cItem.Audio_Url) == false)
                                                     {
                                                         // The item is recorded before Play is awaited, so a
                                                         // failed play still blocks that URL for five
@@ -188,7 +188,7 @@ namespace PellaTor.Class
                                                 Object[] _item = new Object[] { cItem.Audio_URL, DateTime.Now, cItem.Title, null, null };
                                                 try
                                                 {
-                                                    if (oPlayerList.Exists(x => x[0].ToString() == cItem.Audio_URL) == false)
+                                                    if (oPlayerList.Exists(x => (string)x[0] == cItem.Audio_URL) == false)
                                                     {
                                                         oPlayerList.Add(_item);
                                                         _ItemPlaying = true;
@@ -230,9 +230,9 @@ namespace PellaTor.Class
                     {
                         Console.WriteLine(ex.Message);
                     }
-                    // With a 3000 ms delay the 150 ms window at a multiple of four seconds is hit
-                    // only when the timing lines up, so passes can be far apart.
-                    await Task.Delay(3000);
+                    // Polls every 100 ms, as AudioMapRadar does, so the 150 ms window at a multiple
+                    // of four seconds is not missed.
+                    await Task.Delay(100);
                 }
             }
             catch (Exception)

@@ -64,6 +64,7 @@ namespace PellaTor.Class
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public bool Local_Insert()

@@ -95,8 +95,7 @@ namespace PellaTor.Class
 
         /// <summary>
         /// Creating the table when it already exists is harmless in SQLite-net, so this is called
-        /// before every offline write; any error here is swallowed and surfaces later on the
-        /// insert.
+        /// before every offline write; an error here is passed on to the caller.
         /// </summary>
         public void Local_CreateTable()
         {
@@ -105,7 +104,7 @@ namespace PellaTor.Class
                 oLocal.db.CreateTable<TSiteOffline>();
             }
             catch (Exception error)
-            { }
+            { throw; }
         }
 
         /// <summary>
@@ -414,7 +413,8 @@ namespace PellaTor.Class
                 }
 
                 //Descargamos la galeria
-                if (this.Gallery.Count > 0)
+                // A site read from the offline row, or whose data call failed, has no gallery.
+                if (this.Gallery != null && this.Gallery.Count > 0)
                 {
                     c_Gallery oGallery = new c_Gallery();
                     oGallery.Local_CreateTable();

@@ -89,9 +89,8 @@ namespace PellaTor.Class
         }
 
         /// <summary>
-        /// Clears all rows first, so any setting not written below is lost. A null string property
-        /// throws on ToString; the remaining settings are then skipped and false is returned, with
-        /// the table already emptied.
+        /// Clears all rows first, so any setting not written below is lost. Text settings are
+        /// stored as they are, so a null one reads back empty and the others are still written.
         /// </summary>
         public Boolean Local_InsertAll(c_SystemConfiguration Conf)
         {
@@ -101,7 +100,7 @@ namespace PellaTor.Class
 
                 Local_Insert(e_SystemConfiguration.StartPoint_Id, Conf.StartPoint_Id.ToString());
                 Local_Insert(e_SystemConfiguration.StartPoint_Type, Conf.StartPoint_Type.ToString());
-                Local_Insert(e_SystemConfiguration.StartPoint_Title, Conf.StartPoint_Title.ToString());
+                Local_Insert(e_SystemConfiguration.StartPoint_Title, Conf.StartPoint_Title);
                 // Doubles are stored with the current culture, so a comma decimal separator may be
                 // written; reading back relies on Func.DoubleTryParse.
                 Local_Insert(e_SystemConfiguration.StartPoint_LAT, Conf.StartPoint_LAT.ToString());
@@ -111,14 +110,14 @@ namespace PellaTor.Class
                 Local_Insert(e_SystemConfiguration.Id_Country, Conf.Id_Country.ToString());
                 Local_Insert(e_SystemConfiguration.Id_State, Conf.Id_State.ToString());
                 Local_Insert(e_SystemConfiguration.Id_City, Conf.Id_City.ToString());
-                Local_Insert(e_SystemConfiguration.Phone_Police, Conf.Phone_Police.ToString());
-                Local_Insert(e_SystemConfiguration.Phone_Fireman, Conf.Phone_Fireman.ToString());
-                Local_Insert(e_SystemConfiguration.Phone_Medical, Conf.Phone_Medical.ToString());
-                Local_Insert(e_SystemConfiguration.Phone_Legal, Conf.Phone_Legal.ToString());
-                Local_Insert(e_SystemConfiguration.Phone_Panic, Conf.Phone_Panic.ToString());
-                Local_Insert(e_SystemConfiguration.Phone_Ambulance, Conf.Phone_Ambulance.ToString());
-                Local_Insert(e_SystemConfiguration.Phone_Medical_Assistance, Conf.Phone_Medical_Assistance.ToString());
-                Local_Insert(e_SystemConfiguration.Version, Conf.Version.ToString());
+                Local_Insert(e_SystemConfiguration.Phone_Police, Conf.Phone_Police);
+                Local_Insert(e_SystemConfiguration.Phone_Fireman, Conf.Phone_Fireman);
+                Local_Insert(e_SystemConfiguration.Phone_Medical, Conf.Phone_Medical);
+                Local_Insert(e_SystemConfiguration.Phone_Legal, Conf.Phone_Legal);
+                Local_Insert(e_SystemConfiguration.Phone_Panic, Conf.Phone_Panic);
+                Local_Insert(e_SystemConfiguration.Phone_Ambulance, Conf.Phone_Ambulance);
+                Local_Insert(e_SystemConfiguration.Phone_Medical_Assistance, Conf.Phone_Medical_Assistance);
+                Local_Insert(e_SystemConfiguration.Version, Conf.Version);
                 Local_Insert(e_SystemConfiguration.Update, Conf.Update.ToString());
 
                 return true;
@@ -150,8 +149,7 @@ namespace PellaTor.Class
         }
 
         /// <summary>
-        /// Reloads properties from the stored rows; Phone_Ambulance and Phone_Medical_Assistance
-        /// are not read back here.
+        /// Reloads properties from the stored rows.
         /// </summary>
         public void Local_GetAll()
         {
@@ -172,6 +170,8 @@ namespace PellaTor.Class
                 Phone_Medical = Local_GetValue(e_SystemConfiguration.Phone_Medical);
                 Phone_Legal = Local_GetValue(e_SystemConfiguration.Phone_Legal);
                 Phone_Panic = Local_GetValue(e_SystemConfiguration.Phone_Panic);                
+                Phone_Ambulance = Local_GetValue(e_SystemConfiguration.Phone_Ambulance);
+                Phone_Medical_Assistance = Local_GetValue(e_SystemConfiguration.Phone_Medical_Assistance);
                 Version = Local_GetValue(e_SystemConfiguration.Version);
                 Update = Func.BoolTryParse(Local_GetValue(e_SystemConfiguration.Update));
             }

@@ -70,7 +70,8 @@ namespace PellaTor.Class
                 Local_Insert(e_User.Email, User.Email);
                 Local_Insert(e_User.Name, User.Name);
                 Local_Insert(e_User.LastName, User.LastName);
-                Local_Insert(e_User.Password, User.Password);
+                // The password is not kept on the device: nothing reads it back.
+                Local_Insert(e_User.Password, "");
                 Local_Insert(e_User.FacebookId, User.FacebookID);
                 Local_Insert(e_User.Img, User.Img);
                 Local_Insert(e_User.Img_Thumb, User.Img_Thumb);
@@ -278,7 +279,7 @@ namespace PellaTor.Class
 
                 _item = new c_KeyValue();
                 _item.Key = "DOB";
-                _item.Value = UserData.DOB.ToString("yyyy/MM/dd");
+                _item.Value = UserData.DOB.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
                 _params.Add(_item);
 
                 _item = new c_KeyValue();
@@ -344,7 +345,7 @@ namespace PellaTor.Class
 
                 _item = new c_KeyValue();
                 _item.Key = "DOB";
-                _item.Value = UserData.DOB.ToString("yyyy/MM/dd");
+                _item.Value = UserData.DOB.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
                 _params.Add(_item);
 
                 _item = new c_KeyValue();

@@ -2,6 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using System;
+using System.Linq;
 
 namespace PellaTor.Control
 {
@@ -131,10 +132,10 @@ namespace PellaTor.Control
             var control = (Button_Action)bindable;
             control.ppType = (string)newValue;
 
-            // Only the loader is restyled here, and label styles come from Status_Set. So if Type
-            // changes after Status, the labels keep the old type's style until Status changes
-            // again.
+            // The loader is restyled here and the labels by Status_Set, which is run again so
+            // that a Type set after Status still styles the labels.
             control.Type_Set();
+            control.Status_Set();
         }
         /// <summary>
         /// The status is stored in ppStatus before Status_Set runs, because both Status_Set and
@@ -290,11 +291,14 @@ namespace PellaTor.Control
             this.ctl_Button_Action.WidthRequest = actualWidth / 4;
         }
         /// <summary>
-        /// This only ever adds a recognizer, and only while ppIsPan is true. Setting IsPan back to
-        /// false does not take away one already added.
+        /// Removes the pan recognizer added before, then adds one while ppIsPan is true, so the
+        /// control has one at most.
         /// </summary>
         private void Pan_Set()
         {
+            foreach (var oPan in this.ctl_Button_Action.GestureRecognizers.OfType<PanGestureRecognizer>().ToList())
+                this.ctl_Button_Action.GestureRecognizers.Remove(oPan);
+
             if (ppIsPan)
             {
                 // create pan

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PellaTor.Class;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -120,6 +121,10 @@ namespace PellaTor.Control
         }
         private void Pan_Set()
         {
+            // At most one pan recognizer: the one added before is removed first.
+            foreach (var oPan in ctl_Button_Action.GestureRecognizers.OfType<PanGestureRecognizer>().ToList())
+                ctl_Button_Action.GestureRecognizers.Remove(oPan);
+
             if (ppIsPan)
             {
                 var PanGesture = new PanGestureRecognizer();

@@ -14,8 +14,8 @@ namespace PellaTor.Control
         /// Names must match the property names and XAML binding paths; the empty default leaves
         /// both labels blank until set.
         /// </summary>
-        public static readonly BindableProperty pDate_Start = BindableProperty.Create("Date_Start", typeof(string), typeof(Button_Section), "");
-        public static readonly BindableProperty pDate_End = BindableProperty.Create("Date_End", typeof(string), typeof(Button_Section), "");
+        public static readonly BindableProperty pDate_Start = BindableProperty.Create("Date_Start", typeof(string), typeof(Content_Daterange), "");
+        public static readonly BindableProperty pDate_End = BindableProperty.Create("Date_End", typeof(string), typeof(Content_Daterange), "");
 
         public string Date_Start
         {

@@ -36,7 +36,7 @@ namespace PellaTor.Control
             (bindable as Item_Cell_Text).ppValue = Convert.ToInt32(newValue);
         }
         public int Value { get { return (int)GetValue(pValue); } set { SetValue(pValue, value); } }
-        public static readonly BindableProperty pPress = BindableProperty.Create(propertyName: "Press", returnType: typeof(bool), declaringType: typeof(Item_Category), defaultValue: false, defaultBindingMode: BindingMode.TwoWay, propertyChanged: null);
+        public static readonly BindableProperty pPress = BindableProperty.Create(propertyName: "Press", returnType: typeof(bool), declaringType: typeof(Item_Cell_Text), defaultValue: false, defaultBindingMode: BindingMode.TwoWay, propertyChanged: null);
         public bool Press { get { return (bool)GetValue(pPress); } set { SetValue(pPress, value); } }
         public async void Action_Tapped(object sender, EventArgs e)
         {

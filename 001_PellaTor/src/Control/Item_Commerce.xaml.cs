@@ -8,6 +8,8 @@ namespace PellaTor.Control
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Item_Commerce : ContentView
     {
+        Class.c_Message oMessage = new Class.c_Message();
+
         /// <summary>
         /// InitializeComponent creates ctl_Content_Qualification, which Score_Changed writes to.
         /// </summary>
@@ -123,9 +125,9 @@ namespace PellaTor.Control
                         break;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await oMessage.Message_Error(ex);
             }
         }
         #endregion

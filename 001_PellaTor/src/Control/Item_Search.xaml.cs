@@ -17,6 +17,7 @@ namespace PellaTor.Control
 		private int ppId;
 		private int ppType;
 		private e_MapItem ppCategory;
+		c_Message oMessage = new c_Message();
 	
 		public Item_Search ()
 		{
@@ -139,6 +140,7 @@ namespace PellaTor.Control
 			}
 			catch (Exception exc)
 			{
+				await oMessage.Message_Error(exc);
 			}
 		}
 	}

@@ -71,6 +71,7 @@ namespace PellaTor.Control
             Navigation_Title _this = bindable as Navigation_Title;
             _this.ppType = (string)newValue;
             _this.Type_Set();
+            _this.Scroll_Set();
         }
 
         private static void Icon_Changed(BindableObject bindable, Object oldValue, Object newValue)
@@ -102,8 +103,8 @@ namespace PellaTor.Control
             if (ppType == "Float")
             {//Float
                 Btn_Back.StyleClass = new string[] { "Navigation_Title_Label_Dark" };
-                Btn_Action.StyleClass = new string[] { "Navigation_Title_Label_Ligh" };
-                Lbl_Title.StyleClass = new string[] { "Navigation_Title_Label_Ligh" };
+                Btn_Action.StyleClass = new string[] { "Navigation_Title_Label_Light" };
+                Lbl_Title.StyleClass = new string[] { "Navigation_Title_Label_Light" };
                 Title_Background.StyleClass = new string[] { "Navigation_Title_Background_Light" };
             }
             else if (ppType == "Light")
@@ -174,8 +175,7 @@ namespace PellaTor.Control
             }
         }
         /// <summary>
-        /// Reads ppType, so it must run after Type_Set; it is only re-run when Scroll changes, not
-        /// when Type changes.
+        /// Reads ppType, so it must run after Type_Set; it is re-run when Scroll or Type changes.
         /// </summary>
         private void Scroll_Set()
         {

@@ -61,6 +61,8 @@ namespace PellaTor.Control
 			}
 
 			lbl_Text.Text = ppText_Short;
+			// A new text always starts collapsed, whatever state the previous one was left in.
+			ppExpanded = true;
 			Text_Expand();
 		}
 

@@ -25,6 +25,7 @@ namespace PellaTor.View
 
         double Slider_MinTranslation;
         double Slider_MaxTranslation;
+        double Slider_StartTranslation;
 
         CancellationTokenSource Token_Slider = new CancellationTokenSource();
         CancellationTokenSource Token_Map = new CancellationTokenSource();
@@ -220,7 +221,7 @@ namespace PellaTor.View
 
                         }                        
                     });
-                }, 100, Token_Map);
+                }, 100, ref Token_Map);
             }
             catch (Exception) { Slider_Button_Status("Normal"); }
         }
@@ -238,7 +239,7 @@ namespace PellaTor.View
                         await oMap.Show_MapItemsAsync(ctl_Map, Current_Type);
                     });            
 
-                }, 750, Token_Map);
+                }, 750, ref Token_Map);
             }
             catch (Exception) { }
         }       
@@ -527,7 +528,14 @@ namespace PellaTor.View
 
             switch (e.StatusType)
             {
+                case GestureStatus.Started:
+                    Slider_StartTranslation = OldPosition;
+                    break;
+
                 case GestureStatus.Running:
+                    // TotalY is the drag since the gesture started, so it is added to the position
+                    // the menu had then, not to where the last update left it.
+                    New_Y = Slider_StartTranslation + e.TotalY;
                     // Drag updates use their own token, Token_Slider, so they never share a lock
                     // with map loads on Token_Map.
                     oFunction.MethodLockedSync(() => 
@@ -540,7 +548,7 @@ namespace PellaTor.View
                             Slider_Menu.TranslationY = Math.Max(Math.Min(Slider_MinTranslation, New_Y), Slider_MaxTranslation);  
                         });  
 
-                    }, 5, Token_Slider);
+                    }, 5, ref Token_Slider);
 
                     break;
 
@@ -559,9 +567,8 @@ namespace PellaTor.View
         /// <summary>
         /// Snaps the menu to whichever end is nearer. TranslationY grows downward, so
         /// Slider_MinTranslation (170) is the collapsed preview and Slider_MaxTranslation (40) is
-        /// fully open. The middle is (170 + 40) / 2 = 105. A position from 40 to 105 opens the
-        /// menu, and a position from 105 to 170 collapses it. Anything outside 40..170 also
-        /// collapses it.
+        /// fully open. The middle is (170 + 40) / 2 = 105. A position up to 105, even one above 40,
+        /// opens the menu, and any position below 105 collapses it.
         /// </summary>
         async Task Menu_Slider_Animation(double PositionY)
         {
@@ -572,7 +579,7 @@ namespace PellaTor.View
             double NewPosition        = 0;
 
             // Calcula la posicion mas Cercana del Drager
-            if (PositionY >= Y_Max && PositionY <= Middle_Position) { NewPosition = Y_Max; }
+            if (PositionY <= Middle_Position) { NewPosition = Y_Max; }
             else if (PositionY >= Middle_Position && PositionY <= Y_Min) { NewPosition = Y_Min; }
             else { NewPosition = Y_Min; }
 

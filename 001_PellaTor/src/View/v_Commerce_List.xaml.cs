@@ -20,6 +20,7 @@ namespace PellaTor.View
 		int pCommerce_Page;
 		int pCommerce_Type;
 		int pCommerce_Category;
+		int pCommerce_Request;
 		string pCommerce_Icon;
 		Class.e_MapItem pCommerce_MapType;
 		List<Class.c_Category> pCategory_List;
@@ -125,6 +126,9 @@ namespace PellaTor.View
 			try
 			{
 				ctl_Item_Load_More.Status = "Loading";
+				// Each fetch takes a number, and one answered after a newer fetch began is
+				// dropped, so a slow answer for the previous category adds nothing to the new one.
+				int iRequest = ++pCommerce_Request;
 				// Page 1 means a fresh query, such as a new category, so earlier rows are removed
 				// before the new ones are added.
 				if (pCommerce_Page == 1)
@@ -136,6 +140,8 @@ namespace PellaTor.View
 				oCommerce.Type = pCommerce_Type;
 				oCommerce.Category = pCommerce_Category;
 				List<Class.c_Commerce> lstData = await oCommerce.Api_Finder(pId_State, pCommerce_Page, new CancellationToken());
+				if (iRequest != pCommerce_Request)
+					return;
 				// The list is replaced with this page's results rather than appended to, so the
 				// count below reflects only the latest page.
 				pCommerce_List = lstData;
@@ -163,11 +169,14 @@ namespace PellaTor.View
 					ctl_Item_Load_More.Status = "Disabled";
 
 				// The page advances only after a successful fetch. A failed call leaves the page
-				// number unchanged and the control showing "Loading".
+				// number unchanged, and the control back at "Normal" to try again.
 				pCommerce_Page++;
 			}
-			catch (Exception)
-			{ }
+			catch (Exception ex)
+			{
+				ctl_Item_Load_More.Status = "Normal";
+				await oMessage.Message_Error(ex);
+			}
 		}
 
 		public async void Search_Tapped(object sender, EventArgs e)

@@ -142,9 +142,9 @@ namespace PellaTor.View
                 // Kamera auf den Ursprung fokusieren
                 await oMap.MoveCamera(ctl_Map, new Position(oLocation.Latitude, oLocation.Longitude), 1, true);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await oMessage.Message_Error(ex);
             }
         }
 

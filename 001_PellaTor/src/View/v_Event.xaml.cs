@@ -38,33 +38,40 @@ namespace PellaTor.View
 
         private async Task Event_Load(int pId_Event)
         {
-            // Api_Index is called after the Id is set.
-            oEvent.Id = pId_Event;
-            await oEvent.Api_Index();
+            try
+            {
+                // Api_Index is called after the Id is set.
+                oEvent.Id = pId_Event;
+                await oEvent.Api_Index();
 
-            // Every section below is filled only after the awaited load returns, so until then the
-            // page shows the controls' initial values.
-            ctl_Navigation_Title.Title = oEvent.Title;
+                // Every section below is filled only after the awaited load returns, so until then the
+                // page shows the controls' initial values.
+                ctl_Navigation_Title.Title = oEvent.Title;
 
-            ctl_Section_Video.URL_Image = oEvent.Img_Large;
-            ctl_Section_Video.URL_Video = "";
+                ctl_Section_Video.URL_Image = oEvent.Img_Large;
+                ctl_Section_Video.URL_Video = "";
 
-            ctl_Section_Title.Title = oEvent.Title;
-            ctl_Section_Title.Subtitle =oEvent.Type_Title;
-            ctl_Section_Title.Score = 0;
+                ctl_Section_Title.Title = oEvent.Title;
+                ctl_Section_Title.Subtitle =oEvent.Type_Title;
+                ctl_Section_Title.Score = 0;
 
-            ctl_Section_Date.Date = oEvent.Date_Start;
-            ctl_Section_Date.Time = oEvent.Time_Start.ToString("HH:mm");
-            ctl_Section_Date.Address = oEvent.Address;
+                ctl_Section_Date.Date = oEvent.Date_Start;
+                ctl_Section_Date.Time = oEvent.Time_Start.ToString("HH:mm");
+                ctl_Section_Date.Address = oEvent.Address;
 
-            ctl_Section_Description.Text = oEvent.Description;
+                ctl_Section_Description.Text = oEvent.Description;
 
-            ctl_Section_Gallery.Gallery = oEvent.Gallery;
+                ctl_Section_Gallery.Gallery = oEvent.Gallery;
 
-            ctl_Section_Map.Title = oEvent.Title;
-            ctl_Section_Map.Subtitle = oEvent.Type_Title;
-            ctl_Section_Map.Lat = oEvent.LAT;
-            ctl_Section_Map.Lon = oEvent.LON;
+                ctl_Section_Map.Title = oEvent.Title;
+                ctl_Section_Map.Subtitle = oEvent.Type_Title;
+                ctl_Section_Map.Lat = oEvent.LAT;
+                ctl_Section_Map.Lon = oEvent.LON;
+            }
+            catch (Exception ex)
+            {
+                await oMessage.Message_Error(ex);
+            }
         }
     }
 }

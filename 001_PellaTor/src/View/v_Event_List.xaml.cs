@@ -15,6 +15,7 @@ namespace PellaTor.View
         c_SystemConfiguration oSystem_Configuration = new c_SystemConfiguration();
         c_Function oFuntion = new c_Function();
         c_Event oEvent = new c_Event();
+        c_Message oMessage = new c_Message();
 
         int pId_State;
         int pEvent_Page;
@@ -93,9 +94,10 @@ namespace PellaTor.View
                 // on the next tap.
                 pEvent_Page++;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                ctl_Item_Load_More.Status = "Normal";
+                await oMessage.Message_Error(ex);
             }
         }
 

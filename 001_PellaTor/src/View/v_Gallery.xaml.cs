@@ -34,8 +34,8 @@ namespace PellaTor.View
                 {
                     // Each non-picture entry before the tapped one shifts it left by one in the
                     // filtered list. Example: tapped index 3 with one non-picture at index 1 gives
-                    // position 2.
-                    if (i < intCurrent)
+                    // position 2. The tapped index itself is compared, not the shifted one.
+                    if (i < pCurrent)
                     {
                         intCurrent--;
                     }

@@ -29,10 +29,16 @@ namespace PellaTor.View
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // Clearing the source releases the viewer when the page is left. Load_Gallery runs
-            // only from the constructor, so if this same page instance is shown again, the view
-            // stays empty.
+            // Clearing the source releases the viewer when the page is left; OnAppearing loads it
+            // again when this same page instance is shown again.
             ctl_Gallery.Source = null;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (ctl_Gallery.Source == null)
+                Load_Gallery();
         }
 
         private void Load_Gallery()
@@ -45,10 +51,11 @@ namespace PellaTor.View
             oPreference.Local_Index();
 
             oSystemConfiguration.Local_GetValue(c_SystemConfiguration.e_SystemConfiguration.Id_Language);
-            // Type 1 sends pURL as the URL parameter. Every other type sends the same value as Id.
+            // Type 1 sends pURL, escaped, as the URL parameter. Every other type sends the same
+            // value as Id.
             if (pType == 1)
             {
-                ctl_Gallery.Source = pURLApi + "?Type=" + pType.ToString() + "&Lang=" + oPreference.Value + "&URL=" + pURL;
+                ctl_Gallery.Source = pURLApi + "?Type=" + pType.ToString() + "&Lang=" + oPreference.Value + "&URL=" + Uri.EscapeDataString(pURL);
             }
             else
             {

@@ -86,7 +86,7 @@ namespace PellaTor.View
                 oFunction.MethodLockedSync(() => {
                     Device.BeginInvokeOnMainThread(async() => {
                         // Only "Police", "Ambulance" and "Medical_Assistance" are handled; any
-                        // other Type leaves the slider buttons disabled.
+                        // other Type only enables the slider buttons again.
                         if (Type == "Police")
                         {
                             ctl_Button_Action_Police.Status = "Loading";
@@ -130,8 +130,12 @@ namespace PellaTor.View
                             Slider_Button_Status("Normal");
                             ctl_Button_Action_Medical_Assistance.Status = "Active";
                         }
+                        else
+                        {
+                            Slider_Button_Status("Normal");
+                        }
                     });
-                }, 100, Token_Map);
+                }, 100, ref Token_Map);
             }
             catch (Exception)
             {
@@ -146,7 +150,7 @@ namespace PellaTor.View
                 // panning refreshes the pins for the current item type.
                 oFunction.MethodLockedSync(() => {
                     Device.BeginInvokeOnMainThread(async() => { await oMap.Show_MapItemsAsync(ctl_Map, Current_Type, null); });
-                }, 750, Token_Map);
+                }, 750, ref Token_Map);
             }
             catch (Exception) { }
         }
@@ -183,36 +187,42 @@ namespace PellaTor.View
                 // shown here.
                 while (pSend_SOS && Navigation.NavigationStack.Count > 0)
                 {
-                    if (oFunction.getInternetAccess())
+                    // A failed round is dropped, and the next one is tried after the delay.
+                    try
                     {
-                        // An id of 0 is taken as a failed alert creation, so the alert is created
-                        // again on the next pass with connectivity before any location is
-                        // attached.
-                        if (pId_Panic == 0)
+                        if (oFunction.getInternetAccess())
                         {
-                            pId_Panic = await oPanic.NewPanicAlert(pPhone_Number, pId_User, default);
-                            // Uses the last known fix rather than a fresh reading; a null result
-                            // skips this round and the loop tries again after the delay.
-                            var location = await Xamarin.Essentials.Geolocation.GetLastKnownLocationAsync();
-                            if (location != null)
-                                await oPanic.NewPanicLocation(pId_Panic, location.Latitude, location.Longitude, DateTime.Now, default);
+                            // An id of 0 is taken as a failed alert creation, so the alert is created
+                            // again on the next pass with connectivity before any location is
+                            // attached.
+                            if (pId_Panic == 0)
+                            {
+                                pId_Panic = await oPanic.NewPanicAlert(pPhone_Number, pId_User, default);
+                                // Uses the last known fix rather than a fresh reading; a null result,
+                                // or an alert still not created, skips this round and the loop tries
+                                // again after the delay.
+                                var location = await Xamarin.Essentials.Geolocation.GetLastKnownLocationAsync();
+                                if (location != null && pId_Panic != 0)
+                                    await oPanic.NewPanicLocation(pId_Panic, location.Latitude, location.Longitude, DateTime.Now, default);
+                            }
+                            else
+                            {
+                                var location = await Xamarin.Essentials.Geolocation.GetLastKnownLocationAsync();
+                                if (location != null)
+                                    await oPanic.NewPanicLocation(pId_Panic, location.Latitude, location.Longitude, DateTime.Now, default);
+                            }
                         }
                         else
                         {
-                            var location = await Xamarin.Essentials.Geolocation.GetLastKnownLocationAsync();
-                            if (location != null)
-                                await oPanic.NewPanicLocation(pId_Panic, location.Latitude, location.Longitude, DateTime.Now, default);
+                            // Without internet the position is saved to a file; if storage access is
+                            // not granted, the request is made and nothing is saved this round.
+                            if (await oFunction.CheckPermission(e_Permission.EXTERNAL_STORAGE))
+                                await DependencyService.Get<IFunctionService>().SaveLocationFile();
+                            else
+                                DependencyService.Get<IFunctionService>().SetFileAccess();
                         }
                     }
-                    else
-                    {
-                        // Without internet the position is saved to a file; if storage access is
-                        // not granted, the request is made and nothing is saved this round.
-                        if (await oFunction.CheckPermission(e_Permission.EXTERNAL_STORAGE))
-                            await DependencyService.Get<IFunctionService>().SaveLocationFile();
-                        else
-                            DependencyService.Get<IFunctionService>().SetFileAccess();
-                    }
+                    catch (Exception) { }
                     // Sets the resend interval: with a 10000 ms delay, about six positions a
                     // minute are sent or saved.
                     await Task.Delay(10000);

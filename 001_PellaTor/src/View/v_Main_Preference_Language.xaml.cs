@@ -36,7 +36,8 @@ namespace PellaTor.View {
 
 				for (int i = 0; i < pLanguage_List.Count(); i++) {
 					oItem = new Item_Selector();
-					if (pLanguage_List[i].Id == int.Parse(oPreference.Value)) {
+					// A missing or unreadable preference ticks no language, and all are still listed.
+					if (pLanguage_List[i].Id == oFunction.IntTryParse(oPreference.Value)) {
 						oItem.Icon = "\ue826";
 					}
 					oItem.Value = pLanguage_List[i].Id;
@@ -68,7 +69,7 @@ namespace PellaTor.View {
 						}
 					}
 				}
-			} catch (Exception ex) { }
+			} catch (Exception ex) { await oMessage.Message_Error(ex); }
 		}
 
 		public async void Selector_Tapped(object sender, EventArgs e) {

@@ -40,10 +40,9 @@ namespace PellaTor.View
                 // from.
                 oFunction.CreateAllTables();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-
-                
+                await oMessage.Message_Error(ex);
             }
         }
         //Splash

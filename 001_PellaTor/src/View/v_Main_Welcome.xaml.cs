@@ -138,6 +138,8 @@ namespace PellaTor.View
                     await Task.Delay(50);
                     ((StackLayout)sender).Opacity = 1;
                     ((StackLayout)sender).IsEnabled = true;
+                    // The page is replaced as root, so its background loop ends with it.
+                    this.Animation_Run = false;
                     await this.oFunction.ShowViewinRoot(this.Navigation, new PellaTor.View.v_App_Main());
                 }
                 catch (Exception ex)

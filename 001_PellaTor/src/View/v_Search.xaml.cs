@@ -24,6 +24,7 @@ namespace PellaTor.View
         c_Site oSite = new c_Site();
         c_Commerce oCommerce = new c_Commerce();
         c_Event oEvent = new c_Event();
+        c_Message oMessage = new c_Message();
 
         System.Threading.CancellationTokenSource pToken_Search = new System.Threading.CancellationTokenSource();
 
@@ -95,9 +96,9 @@ namespace PellaTor.View
                     List_Content.Children.Add(oItem);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await oMessage.Message_Error(ex);
             }
         }
 
@@ -120,7 +121,7 @@ namespace PellaTor.View
                     {
                         await Search();
                     });
-                }, 500, pToken_Search);
+                }, 500, ref pToken_Search);
             }
             catch (Exception)
             {

@@ -72,109 +72,116 @@ namespace PellaTor.View
         /// </summary>
         private async Task Site_Load()
         {
-
-            c_MapItem oItem = oMap.Local_GetMapItem_Site(pId_Site);
-
-            // Only site 250 is the sponsored site. It swaps the title and booking sections for the
-            // sponsor logo, separator and donation button. Each branch sets all six flags, so the
-            // sponsored layout applies only to this id.
-            if (pId_Site == 250)
-            {
-                ctl_Section_Title.IsVisible = false;
-                ctl_Sponsor_Logo.IsVisible = true;
-                ctl_Sponsor_Separator.IsVisible = true;
-                ctl_Section_Booking.IsVisible = false;
-                ctl_Button_Donate.IsVisible = true;
-                ctl_Separator.IsVisible = true;
-
-            }
-            else
-            {
-                ctl_Section_Title.IsVisible = true;
-                ctl_Sponsor_Logo.IsVisible = false;
-                ctl_Sponsor_Separator.IsVisible = false;
-                ctl_Section_Booking.IsVisible = true;
-                ctl_Button_Donate.IsVisible = false;
-                ctl_Separator.IsVisible = false;
-
-            }
-
-            if (oItem != null)
+            try
             {
 
-                ctl_Navigation_Title.Title = oItem.Title;
+                c_MapItem oItem = oMap.Local_GetMapItem_Site(pId_Site);
 
-                ctl_Section_Video.URL_Image = oItem.Img_Large;
-                ctl_Section_Video.Title = oItem.Title;
-
-                ctl_Section_Title.Title = oItem.Title;
-                ctl_Section_Title.Subtitle = oItem.Category_Title;
-                ctl_Section_Title.Score = oItem.Score;
-
-                pSite_Audio_URL = oItem.Audio_Url;
-
-                ctl_Button_Danger_Danger.Danger = oItem.Danger;
-
-                ctl_Section_Description.Text = oItem.Description;
-
-                ctl_Section_Map.Lat = oItem.LAT;
-                ctl_Section_Map.Lon = oItem.LON;
-                ctl_Section_Map.Title = oItem.Title;
-                ctl_Section_Map.Subtitle = oItem.Category_Title;
-
-                ctl_Section_Booking.Site_Id =  oItem.Id;
-                ctl_Section_Booking.Site_Name = oItem.Title;
-                ctl_Section_Booking.Site_Type = oItem.Type_Title;
-                ctl_Section_Booking.Site_Category = oItem.Category_Title;
-
-
-                oSite.Id = pId_Site;
-                await oSite.Api_Index();
-
-                // Video and gallery are applied only when the API returned a title, which treats a
-                // null or empty title as a failed lookup.
-                if ((oSite.Title != "") && (oSite.Title != null))
+                // Only site 250 is the sponsored site. It swaps the title and booking sections for the
+                // sponsor logo, separator and donation button. Each branch sets all six flags, so the
+                // sponsored layout applies only to this id.
+                if (pId_Site == 250)
                 {
-                    ctl_Section_Video.URL_Video = oSite.Video_URL;
-                    ctl_Section_Gallery.Gallery = oSite.Gallery;
+                    ctl_Section_Title.IsVisible = false;
+                    ctl_Sponsor_Logo.IsVisible = true;
+                    ctl_Sponsor_Separator.IsVisible = true;
+                    ctl_Section_Booking.IsVisible = false;
+                    ctl_Button_Donate.IsVisible = true;
+                    ctl_Separator.IsVisible = true;
+
                 }
+                else
+                {
+                    ctl_Section_Title.IsVisible = true;
+                    ctl_Sponsor_Logo.IsVisible = false;
+                    ctl_Sponsor_Separator.IsVisible = false;
+                    ctl_Section_Booking.IsVisible = true;
+                    ctl_Button_Donate.IsVisible = false;
+                    ctl_Separator.IsVisible = false;
+
+                }
+
+                if (oItem != null)
+                {
+
+                    ctl_Navigation_Title.Title = oItem.Title;
+
+                    ctl_Section_Video.URL_Image = oItem.Img_Large;
+                    ctl_Section_Video.Title = oItem.Title;
+
+                    ctl_Section_Title.Title = oItem.Title;
+                    ctl_Section_Title.Subtitle = oItem.Category_Title;
+                    ctl_Section_Title.Score = oItem.Score;
+
+                    pSite_Audio_URL = oItem.Audio_Url;
+
+                    ctl_Button_Danger_Danger.Danger = oItem.Danger;
+
+                    ctl_Section_Description.Text = oItem.Description;
+
+                    ctl_Section_Map.Lat = oItem.LAT;
+                    ctl_Section_Map.Lon = oItem.LON;
+                    ctl_Section_Map.Title = oItem.Title;
+                    ctl_Section_Map.Subtitle = oItem.Category_Title;
+
+                    ctl_Section_Booking.Site_Id =  oItem.Id;
+                    ctl_Section_Booking.Site_Name = oItem.Title;
+                    ctl_Section_Booking.Site_Type = oItem.Type_Title;
+                    ctl_Section_Booking.Site_Category = oItem.Category_Title;
+
+
+                    oSite.Id = pId_Site;
+                    await oSite.Api_Index();
+
+                    // Video and gallery are applied only when the API returned a title, which treats a
+                    // null or empty title as a failed lookup.
+                    if ((oSite.Title != "") && (oSite.Title != null))
+                    {
+                        ctl_Section_Video.URL_Video = oSite.Video_URL;
+                        ctl_Section_Gallery.Gallery = oSite.Gallery;
+                    }
+                }
+                else
+                {
+                     oSite.Id = pId_Site;
+                    await oSite.Api_Index();
+
+                    ctl_Navigation_Title.Title = oSite.Title;
+
+                    ctl_Section_Video.Title = oSite.Title;
+                    ctl_Section_Video.URL_Image = oSite.Img_Large;
+                    ctl_Section_Video.URL_Video = oSite.Video_URL;
+
+                    ctl_Section_Title.Title = oSite.Title;
+                    ctl_Section_Title.Subtitle = oSite.Category_Title;
+                    ctl_Section_Title.Score = oSite.Score;
+
+                    pSite_Audio_URL = oSite.Audio_URL;
+
+                    ctl_Button_Danger_Danger.Danger = oSite.Danger;
+
+                    ctl_Section_Description.Text = oSite.Description;
+
+                    ctl_Section_Gallery.Gallery = oSite.Gallery;
+
+                    ctl_Section_Map.Lat = oSite.LAT;
+                    ctl_Section_Map.Lon = oSite.LON;
+                    ctl_Section_Map.Title = oSite.Title;
+                    ctl_Section_Map.Subtitle = oSite.Category_Title;
+
+                    ctl_Section_Booking.Site_Id = oSite.Id;
+                    ctl_Section_Booking.Site_Name = oSite.Title;
+                    ctl_Section_Booking.Site_Type = oSite.Type_Title;
+                    ctl_Section_Booking.Site_Category = oSite.Category_Title;
+
+                }
+
+
             }
-            else
+            catch (Exception ex)
             {
-                 oSite.Id = pId_Site;
-                await oSite.Api_Index();
-
-                ctl_Navigation_Title.Title = oSite.Title;
-
-                ctl_Section_Video.Title = oSite.Title;
-                ctl_Section_Video.URL_Image = oSite.Img_Large;
-                ctl_Section_Video.URL_Video = oSite.Video_URL;
-
-                ctl_Section_Title.Title = oSite.Title;
-                ctl_Section_Title.Subtitle = oSite.Category_Title;
-                ctl_Section_Title.Score = oSite.Score;
-
-                pSite_Audio_URL = oSite.Audio_URL;
-
-                ctl_Button_Danger_Danger.Danger = oSite.Danger;
-
-                ctl_Section_Description.Text = oSite.Description;
-
-                ctl_Section_Gallery.Gallery = oSite.Gallery;
-
-                ctl_Section_Map.Lat = oSite.LAT;
-                ctl_Section_Map.Lon = oSite.LON;
-                ctl_Section_Map.Title = oSite.Title;
-                ctl_Section_Map.Subtitle = oSite.Category_Title;
-
-                ctl_Section_Booking.Site_Id = oSite.Id;
-                ctl_Section_Booking.Site_Name = oSite.Title;
-                ctl_Section_Booking.Site_Type = oSite.Type_Title;
-                ctl_Section_Booking.Site_Category = oSite.Category_Title;
-
+                await oMessage.Message_Error(ex);
             }
-
-
         }
 
         /// <summary>

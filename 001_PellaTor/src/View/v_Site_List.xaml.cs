@@ -89,7 +89,11 @@ namespace PellaTor.View
                 // catch skips this, and the next tap asks for the same page again.
                 pSite_Page ++;
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                ctl_Item_Load_More.Status = "Normal";
+                await oMessage.Message_Error(ex);
+            }
         }
 
         public async void Search_Tapped(object sender, EventArgs e)

@@ -79,7 +79,7 @@ namespace PellaTor.View
                 //MAP - CAMERA POSITION
                 await oMap.MoveCamera(ctl_Map, oMap.getFixedPositionMap(oRoute.Path, oRoute.Highlight), true);
             }
-            catch (System.Exception) { }
+            catch (System.Exception ex) { await oMessage.Message_Error(ex); }
         }
         void Route_Info(Pin SelectedPin)
         {
@@ -119,6 +119,9 @@ namespace PellaTor.View
             try
             {
                 await Slider_Animation("Hide");
+                // A cleared selection (a tap on the empty map) leaves the summary hidden.
+                if (e.SelectedPin == null)
+                    return;
                 // The summary is filled while hidden and slid back only afterwards, so the old
                 // text never shows on screen.
                 Route_Info(e.SelectedPin);

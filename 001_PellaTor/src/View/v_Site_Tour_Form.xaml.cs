@@ -168,8 +168,8 @@ namespace PellaTor.View
                     oMoreInfo.Visitor_Email = ctl_Visitor_Email.Text;
                     oMoreInfo.Visitor_Date = ctl_Visitor_Date.Text;
                     // Only emptiness and "0" were checked above, so a value typed with non-digit
-                    // characters makes Convert.ToInt32 throw; the catch below then only closes the
-                    // popup and shows no message.
+                    // characters makes Convert.ToInt32 throw; the catch below then closes the
+                    // popup and shows the error.
                     oMoreInfo.Visitor_Adult = Convert.ToInt32(ctl_Visitor_Adult.Text);
                     oMoreInfo.Visitor_Child = Convert.ToInt32(ctl_Visitor_Child.Text);
 
@@ -210,6 +210,7 @@ namespace PellaTor.View
                 // Clears the loading popup if the failure came after it was pushed, so the page is
                 // not left covered; with no popup open this pops nothing.
                 await PopupNavigation.PopAllAsync();
+                await oMessage.Message_Error(ex);
             }
         }
         #endregion

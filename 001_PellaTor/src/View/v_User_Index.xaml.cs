@@ -49,8 +49,9 @@ namespace PellaTor.View
                     await oMessage.Message_Box();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await oMessage.Message_Error(ex);
             }
         }
         private async Task User_Delete()
@@ -83,10 +84,21 @@ namespace PellaTor.View
                         oUser.Local_DeleteAll();
                         await oFunction.RedirectToLogin();
                     }
+                    else
+                    {
+                        // The message's button closes every popup, the loading one included.
+                        oMessage.Type = "Error";
+                        oMessage.Icon = "Error";
+                        oMessage.Title = oFunction.GetTranslation("Msg_System_Error_Title");
+                        oMessage.Message = oFunction.GetTranslation("Msg_System_Error_Message");
+                        oMessage.Button_Accept = oFunction.GetTranslation("Msg_System_Error_Button_Accept");
+                        await oMessage.Message_Box();
+                    }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await oMessage.Message_Error(ex);
             }
         }
         /// <summary>

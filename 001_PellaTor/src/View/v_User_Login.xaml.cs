@@ -105,9 +105,9 @@ namespace PellaTor.View
 
                         // LOGIN API
                         c_User oUser = new c_User();
-                        // Both fields are trimmed before sending, so leading or trailing spaces in
-                        // the password are dropped and never reach the service.
-                        oUser = await oUser.Api_Login(User_Email.Text.Trim(), User_Password.Text.Trim());
+                        // Only the e-mail is trimmed: the password is sent as typed, as the
+                        // register page stores it, spaces at either end included.
+                        oUser = await oUser.Api_Login(User_Email.Text.Trim(), User_Password.Text);
                 
                         // RESULT
                         if(oUser.Api_Result.success)
