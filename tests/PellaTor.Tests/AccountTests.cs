@@ -54,11 +54,7 @@ namespace PellaTor.Tests
             // a password that starts with a space is sent as typed
             string email = "sp" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@pellator.example";
             AppSession.CallApi(HttpMethod.Post, "user/register", ("Email", email), ("Password", " pw1"), ("Name", "Sol"));
-            using var s2 = AppSession.AtLogin();
-            s2.Do("type #User_Email " + email);
-            s2.Do("type #User_Password  pw1");
-            s2.Do("tap #btnLogin");
-            s2.WaitFor("page: v_Main_Welcome");
+            using var s2 = AppSession.AtLogin().SignIn(email, " pw1");
         }
 
         [Fact]
@@ -176,11 +172,7 @@ namespace PellaTor.Tests
             // no loading popup open
             string email2 = "del" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@pellator.example";
             string sId = Regex.Match(AppSession.CallApi(HttpMethod.Post, "user/register", ("Email", email2), ("Password", "pw1"), ("Name", "Dina")), "\"Id\":(\\d+)").Groups[1].Value;
-            using var s2 = AtLoginQuick();
-            s2.Do("type #User_Email " + email2);
-            s2.Do("type #User_Password pw1");
-            s2.Do("tap #btnLogin");
-            s2.WaitFor("page: v_Main_Welcome");
+            using var s2 = AtLoginQuick().SignIn(email2, "pw1");
             OpenMenu(s2);
             s2.Do("tap #ctl_Menu_02");
             s2.WaitFor("\"" + email2 + "\"");

@@ -87,11 +87,12 @@ namespace PellaTor.Tests
             return o;
         }
 
-        /// <summary>On the login page: signs in as the seed's ana@pellator.example, to Welcome.</summary>
-        public AppSession SignIn()
+        /// <summary>On the login page: signs in, by default as the seed's ana@pellator.example, to
+        /// Welcome.</summary>
+        public AppSession SignIn(string Email = "ana@pellator.example", string Password = "secret1")
         {
-            Do("type #User_Email ana@pellator.example");
-            Do("type #User_Password secret1");
+            Do("type #User_Email " + Email);
+            Do("type #User_Password " + Password);
             Do("tap #btnLogin");
             WaitFor("page: v_Main_Welcome");
             return this;
