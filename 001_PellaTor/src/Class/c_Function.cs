@@ -73,7 +73,7 @@ namespace PellaTor.Class
                     // Preference row 1 holds the chosen language id. It is seeded from the
                     // server's default language only when still empty, so a language the user
                     // already picked is never overwritten.
-                    pref.Id = 1;
+                    pref.Id = (int)e_Preference.CURRENT_LANGUAGE;
                     pref.Local_Index();
                     if (pref.Value == "")
                     {
@@ -203,7 +203,7 @@ namespace PellaTor.Class
             try
             {
                 c_Preference m = new c_Preference();
-                m.Id = 1;
+                m.Id = (int)e_Preference.CURRENT_LANGUAGE;
                 m.Local_Index();
                 return m.Value;
             }
@@ -223,7 +223,7 @@ namespace PellaTor.Class
             try
             { 
                 c_Preference M = new c_Preference();
-                M.Id = 1;
+                M.Id = (int)e_Preference.CURRENT_LANGUAGE;
                 M.Local_Index();
                 c_Language l = new c_Language();
                 if (M.Value != "")
@@ -576,7 +576,7 @@ namespace PellaTor.Class
             try
             {
                 c_Preference m = new c_Preference();
-                m.Id = 1;
+                m.Id = (int)e_Preference.CURRENT_LANGUAGE;
                 m.Local_Index();
                 string Url = c_Config.Api360Url; 
                 // Type is always 2. Lang is the stored language id, not a culture code.
@@ -594,7 +594,7 @@ namespace PellaTor.Class
             {
                 c_User m = new c_User();
                 c_Preference p = new c_Preference();
-                p.Id = 1;
+                p.Id = (int)e_Preference.CURRENT_LANGUAGE;
                 p.Local_Index();
                 string Url = c_Config.PurchaseUrl;
                 // The user id and token are read from local storage and placed in the query

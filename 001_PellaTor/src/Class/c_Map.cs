@@ -1667,7 +1667,7 @@ namespace PellaTor.Class
             try
             {
                 c_Preference Pref = new c_Preference();
-                Pref.Id = 1;
+                Pref.Id = (int)e_Preference.CURRENT_LANGUAGE;
                 Pref.Local_Index();
 
                 c_Language Lang = new c_Language();

@@ -284,7 +284,7 @@ namespace PellaTor.View
 
         async Task Radar_Configuration() 
         {
-            oPreference.Id = 2;
+            oPreference.Id = (int)e_Preference.AUDIOGUIDE_STATUS;
             oPreference.Local_Index();
 
             // Preference 2 holds the radar state as the exact string "true" or "false", which
@@ -304,7 +304,7 @@ namespace PellaTor.View
         {
             try
             {
-                oPreference.Id = 3;
+                oPreference.Id = (int)e_Preference.TUTORIAL_STATUS;
                 oPreference.Local_Index();
                 // Preference 3 is parsed with Convert.ToBoolean, so the tutorial opens only when
                 // the stored value reads as true.
@@ -391,7 +391,7 @@ namespace PellaTor.View
                 if (App.oRadar.Running)
                 {
                     // Aplica el nuevo Estado
-                    oPreference.Id = 2;
+                    oPreference.Id = (int)e_Preference.AUDIOGUIDE_STATUS;
                     oPreference.Value = "false";
                     oPreference.Local_Insert();
 
@@ -401,7 +401,7 @@ namespace PellaTor.View
                 else
                 {
                     // Aplica el nuevo Estado
-                    oPreference.Id = 2;
+                    oPreference.Id = (int)e_Preference.AUDIOGUIDE_STATUS;
                     oPreference.Value = "true";
                     oPreference.Local_Insert();
 

@@ -45,7 +45,7 @@ namespace PellaTor.View
         {
             string pURLApi = c_Config.Api360Url;
 
-            oPreference.Id = 1;
+            oPreference.Id = (int)e_Preference.CURRENT_LANGUAGE;
             // The Lang parameter below is taken from oPreference.Value after this lookup of
             // preference 1.
             oPreference.Local_Index();

@@ -31,7 +31,7 @@ namespace PellaTor.View
         {
             try
             {
-                oPreference.Id = 1;
+                oPreference.Id = (int)e_Preference.CURRENT_LANGUAGE;
                 oPreference.Local_Index();
 
                 // The stored preference holds the language Id as text; int.Parse throws if it is

@@ -28,7 +28,7 @@ namespace PellaTor.View {
 
 		private void Language_List() {
 			try {
-				oPreference.Id = 1;
+				oPreference.Id = (int)e_Preference.CURRENT_LANGUAGE;
 				oPreference.Local_Index();
 				pLanguage_List = oLanguage.Local_List();
 
@@ -61,7 +61,7 @@ namespace PellaTor.View {
 					for (int i = 0; i < List_Content.Children.Count(); i++) {
 						Item_Selector oItem = (Item_Selector)List_Content.Children[i];
 						if (oItem.Press) {
-							oPreference.Id = 1;
+							oPreference.Id = (int)e_Preference.CURRENT_LANGUAGE;
 							oPreference.Value = oItem.Value.ToString();
 							oPreference.Local_Insert();
 							oFunction.RestartApp();

@@ -46,7 +46,7 @@ namespace PellaTor.View
         {
             try
             {
-                oPreference.Id = 3;
+                oPreference.Id = (int)Class.e_Preference.TUTORIAL_STATUS;
                 oPreference.Local_Index();
 
                 // Assigning IsChecked raises CheckedChanged whenever the value differs, so loading
@@ -75,7 +75,7 @@ namespace PellaTor.View
             {
                 // Must match the Id read in Tutorial_Status so both touch the same stored
                 // preference.
-                oPreference.Id = 3;
+                oPreference.Id = (int)Class.e_Preference.TUTORIAL_STATUS;
                 // bool.ToString stores "True" or "False", the two strings Convert.ToBoolean in
                 // Tutorial_Status reads back.
                 oPreference.Value = chk_Tutorial_Show.IsChecked.ToString();
