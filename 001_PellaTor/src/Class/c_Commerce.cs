@@ -231,9 +231,7 @@ namespace PellaTor.Class
         /// <param name="LAT">Current Latitude of the user</param>
         /// <param name="LON">Current Longitude of the user</param>
         /// <param name="Distance">Distance in METERS to search</param>
-        public async Task<List<c_MapItem>> Api_Near(int Type, double LAT, double LON, double Distance, int Relevance = 0, System.
-
-        Threading.CancellationToken cancellationtoken = default(System.Threading.CancellationToken))
+        public async Task<List<c_MapItem>> Api_Near(int Type, double LAT, double LON, double Distance, int Relevance = 0, System.Threading.CancellationToken cancellationtoken = default(System.Threading.CancellationToken))
         {
             try
             {

@@ -368,12 +368,12 @@ namespace PellaTor.Class
             Padre.ColumnSpacing = 0;
             Padre.RowSpacing = 0;
 
-            PellaTor.Control.Item_Message observj = new PellaTor.Control.Item_Message();
-            observj.Type = this.pType;
-            observj.Icon = this.pIcon;
-            observj.Title = this.pTitle;
-            observj.Message = this.pMessage;
-            Padre.Children.Add(observj);
+            PellaTor.Control.Item_Message oItem_Message = new PellaTor.Control.Item_Message();
+            oItem_Message.Type = this.pType;
+            oItem_Message.Icon = this.pIcon;
+            oItem_Message.Title = this.pTitle;
+            oItem_Message.Message = this.pMessage;
+            Padre.Children.Add(oItem_Message);
 
             oControl.Children.Add(Padre);
         }
@@ -564,8 +564,7 @@ namespace PellaTor.Class
                 // InsertOrReplace keys on TPathOffline.Id alone, so a path with the same Id but a
                 // different Id_Route overwrites the existing row. Local_Select still filters on
                 // both columns.
-                var long_value = oLocal.db.InsertOrReplace(Transform(this));
-                return long_value > 0;
+                return oLocal.db.InsertOrReplace(Transform(this)) > 0;
             }
             catch (Exception)
             {
@@ -610,30 +609,28 @@ namespace PellaTor.Class
             }
         }
 
-        public TPathOffline Transform(c_Path Route)
+        public TPathOffline Transform(c_Path Path)
         {
-            TPathOffline LXItem = new TPathOffline
+            return new TPathOffline
             {
-                Id = Route.Id,
-                Id_Route = Route.Id_Route,
-                Id_Site = Route.Id_Site,
-                LAT = Route.LAT,
-                LON = Route.LON
+                Id = Path.Id,
+                Id_Route = Path.Id_Route,
+                Id_Site = Path.Id_Site,
+                LAT = Path.LAT,
+                LON = Path.LON
             };
-            return LXItem;
         }
 
-        public c_Path ReTransform(TPathOffline Route)
+        public c_Path ReTransform(TPathOffline Path)
         {
-            c_Path LXItem = new c_Path()
+            return new c_Path()
             {
-                Id = Route.Id,
-                Id_Route = Route.Id_Route,
-                Id_Site = Route.Id_Site,
-                LAT = Route.LAT,
-                LON = Route.LON
+                Id = Path.Id,
+                Id_Route = Path.Id_Route,
+                Id_Site = Path.Id_Site,
+                LAT = Path.LAT,
+                LON = Path.LON
             };
-            return LXItem;
         }
 
         public void LoadValues(c_Path pvalue)
@@ -697,8 +694,7 @@ namespace PellaTor.Class
             {
                 // Returns false both when no row is affected and when the insert throws, for
                 // example because Local_CreateTable has not been run.
-                var long_value = Local.db.InsertOrReplace(this.Transform(this));
-                return long_value > 0;
+                return Local.db.InsertOrReplace(this.Transform(this)) > 0;
             }
             catch (Exception)
             {
@@ -747,22 +743,20 @@ namespace PellaTor.Class
 
         public c_Preference ReTransform(TPreference item)
         {
-            c_Preference xitem = new c_Preference
+            return new c_Preference
             {
                 Id = item.Id,
                 Value = item.Value
             };
-            return xitem;
         }
 
         public TPreference Transform(c_Preference item)
         {
-            TPreference xitem = new TPreference
+            return new TPreference
             {
                 Id = item.Id,
                 Value = item.Value
             };
-            return xitem;
         }
 
         #endregion

@@ -92,7 +92,7 @@ namespace PellaTor.Class
         {
             try
             {
-                List<TLanguage> vList = oLocal.db.Query<TLanguage>(String.Format("SELECT * FROM [TLanguage]"));
+                List<TLanguage> vList = oLocal.db.Query<TLanguage>("SELECT * FROM [TLanguage]");
                 List<c_Language> Items = new List<c_Language>();
 
                 foreach (var item in vList)
@@ -171,12 +171,12 @@ namespace PellaTor.Class
             {
                 // The API is fetched before touching the cache, and a failed call gives an empty
                 // list, which leaves the existing languages in place.
-                List<c_Language> ah = await Api_List();
-                if (ah.Count > 0)
+                List<c_Language> lLanguage = await Api_List();
+                if (lLanguage.Count > 0)
                 {
                     // Redundant with the delete inside Local_InsertAll, but harmless.
                     this.Local_DeleteAll();
-                    this.Local_InsertAll(ah);
+                    this.Local_InsertAll(lLanguage);
                 }
             }
             catch (Exception)

@@ -760,8 +760,6 @@ namespace PellaTor.Class
                     c_SystemConfiguration SystemConfiguration = new c_SystemConfiguration();
                     SystemConfiguration.Local_GetAll();
 
-                    c_Preference Pref = new c_Preference();
-
                     var SiteList = new List<c_MapItem>();
                     var PlaceList = new List<c_MapItem>();
                     var CommerceList = new List<c_MapItem>();
@@ -946,7 +944,7 @@ namespace PellaTor.Class
 
                 // The float counter steps down by 0.1, giving about eleven 25 ms steps from
                 // invisible to opaque.
-                for (float i = 1; i >= 0; i = i - (float)0.1)
+                for (float i = 1; i >= 0; i = i - 0.1f)
                 {
                     await Task.Delay(25);
 
@@ -1127,36 +1125,33 @@ namespace PellaTor.Class
 
         /// <summary>
         /// Radius is in kilometres and is measured from (Lat, Lon). A type with no branch below
-        /// leaves GetList empty, so it returns an empty list.
+        /// leaves lMapItem empty, so it returns an empty list.
         /// </summary>
         public List<c_MapItem> Radar(double Lat, double Lon, double Radius, e_MapItem SelectedType)
         {
             try
             {
-                List<c_MapItem> List = new List<c_MapItem> { };
-                List<c_MapItem> GetList = new List<c_MapItem> { };
+                List<c_MapItem> lMapItem = new List<c_MapItem> { };
 
                 if (SelectedType == e_MapItem.SITE | SelectedType == e_MapItem.ATTRACTION)
                 {
-                    GetList = Local_SelecAllSite(SelectedType);
+                    lMapItem = Local_SelecAllSite(SelectedType);
                 }
                 else if (SelectedType == e_MapItem.ATM | SelectedType == e_MapItem.BATHROOM | SelectedType == e_MapItem.POLICE_STATION | SelectedType == e_MapItem.HOSPITAL)
                 {
-                    GetList = Local_SelecAllPlace(SelectedType);
+                    lMapItem = Local_SelecAllPlace(SelectedType);
                 }
                 else if (SelectedType == e_MapItem.HOTEL | SelectedType == e_MapItem.RESTAURANT | SelectedType == e_MapItem.BAR_DISCO)
                 {
-                    GetList = Local_SelecAllCommerce(SelectedType);
+                    lMapItem = Local_SelecAllCommerce(SelectedType);
                 }
 
                 // Items are first limited to the radius, then filtered by relevance for that
                 // radius, then sorted nearest first. The distance is calculated again for sorting.
-                var x = GetList
+                return lMapItem
                     .Where(m => (Distance(m.LAT, m.LON, Lat, Lon) <= Radius))
                     .Where(m => RelevanceFactor(Radius, m.Relevance)).ToList()
                     .OrderBy(m => Distance(m.LAT, m.LON, Lat, Lon)).ToList();
-
-                return x;
             }
             catch (Exception)
             { throw; }
@@ -1166,8 +1161,7 @@ namespace PellaTor.Class
         {
             try
             {
-                List<c_MapItem> List = new List<c_MapItem> { };
-                List<c_MapItem> GetList = new List<c_MapItem> { };
+                List<c_MapItem> lMapItem = new List<c_MapItem> { };
 
                 // Region filters relevance by the plain visible radius, while the Show methods
                 // pass twice that value to Radar. The same zoom can therefore let through
@@ -1178,22 +1172,20 @@ namespace PellaTor.Class
 
                 if (SelectedType == e_MapItem.SITE | SelectedType == e_MapItem.ATTRACTION)
                 {
-                    GetList = Local_SelecAllSite(SelectedType);
+                    lMapItem = Local_SelecAllSite(SelectedType);
                 }
                 else if (SelectedType == e_MapItem.ATM | SelectedType == e_MapItem.BATHROOM | SelectedType == e_MapItem.POLICE_STATION | SelectedType == e_MapItem.HOSPITAL)
                 {
-                    GetList = Local_SelecAllPlace(SelectedType);
+                    lMapItem = Local_SelecAllPlace(SelectedType);
                 }
                 else if (SelectedType == e_MapItem.HOTEL | SelectedType == e_MapItem.RESTAURANT)
                 {
-                    GetList = Local_SelecAllCommerce(SelectedType);
+                    lMapItem = Local_SelecAllCommerce(SelectedType);
                 }
 
-                var x = GetList
+                return lMapItem
                     .Where(m => ValidRegionBounds(CurrentMap, m.LAT, m.LON) && RelevanceFactor(Radius, m.Relevance)).ToList()
                     .OrderBy(m => Distance(m.LAT, m.LON, MapCameraPosition.Latitude, MapCameraPosition.Longitude)).ToList();
-
-                return x;
             }
             catch (Exception)
             {
@@ -1208,8 +1200,7 @@ namespace PellaTor.Class
         {
             Location u = new Location(latA, longA);
             Location v = new Location(latB, longB);
-            var x = Location.CalculateDistance(u, v, DistanceUnits.Kilometers);
-            return x;
+            return Location.CalculateDistance(u, v, DistanceUnits.Kilometers);
         }
 
         /// <summary>
@@ -1507,7 +1498,7 @@ namespace PellaTor.Class
                 // An empty path draws nothing.
                 if (lPath.Count > 0)
                 {
-                    var command = new Xamarin.Forms.GoogleMaps.Polyline
+                    var oPolyline = new Xamarin.Forms.GoogleMaps.Polyline
                     {
                         StrokeColor = Xamarin.Forms.Color.FromHex("#007aff"),
                         StrokeWidth = 5,
@@ -1515,10 +1506,10 @@ namespace PellaTor.Class
 
                     foreach (c_Path item in lPath)
                     {
-                        command.Positions.Add(new Position(item.LAT, item.LON));
+                        oPolyline.Positions.Add(new Position(item.LAT, item.LON));
                     }
 
-                    CurrentMap.Polylines.Add(command);
+                    CurrentMap.Polylines.Add(oPolyline);
                 }
             }
             catch (Exception)
@@ -1805,7 +1796,7 @@ namespace PellaTor.Class
         {
             try
             {
-                var command = new Xamarin.Forms.GoogleMaps.Polyline
+                var oPolyline = new Xamarin.Forms.GoogleMaps.Polyline
                 {
                     StrokeColor = pColor,
                     StrokeWidth = 8,
@@ -1819,11 +1810,11 @@ namespace PellaTor.Class
 
                     foreach (Position pos in res)
                     {
-                        command.Positions.Add(pos);
+                        oPolyline.Positions.Add(pos);
                     }
                 }
 
-                CurrentMap.Polylines.Add(command);
+                CurrentMap.Polylines.Add(oPolyline);
             }
             catch (Exception)
             { throw; }

@@ -88,8 +88,7 @@ namespace PellaTor.Class
                                             // never cut off.
                                             if (CrossMediaManager.Current.State != MediaPlayerState.Playing)
                                             {
-                                                c_MapItem cItem = new c_MapItem();
-                                                cItem = dbresult[_j];
+                                                c_MapItem cItem = dbresult[_j];
                                                 //Subir informacion a la Coleccion de Las lecturas de Audios {Audio,LastDateofreading,MapItemTitle,Large_Img,Thumb_Img}
                                                 Object[] _item = new Object[] { cItem.Audio_Url, DateTime.Now,cItem.Title, cItem.Img_Large, cItem.Img_Thumb};
                                                 try
@@ -182,8 +181,7 @@ namespace PellaTor.Class
                                         {
                                             if (CrossMediaManager.Current.State != MediaPlayerState.Playing)
                                             {
-                                                c_Highlight cItem = new c_Highlight();
-                                                cItem = dbresult[_j];
+                                                c_Highlight cItem = dbresult[_j];
                                                 //Subir informacion a la Coleccion de Las lecturas de Audios {Audio,LastDateofreading,MapItemTitle,Large_Img,Thumb_Img}
                                                 Object[] _item = new Object[] { cItem.Audio_URL, DateTime.Now, cItem.Title, null, null };
                                                 try

@@ -60,7 +60,7 @@ namespace PellaTor.Class
         {
             try
             {
-                var dbresult = oLocal.db.CreateTable<TRouteOffline>();
+                oLocal.db.CreateTable<TRouteOffline>();
             }
             catch (Exception)
             {

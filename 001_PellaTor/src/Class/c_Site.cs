@@ -147,7 +147,7 @@ namespace PellaTor.Class
         {
             try
             {
-                var _items = oLocal.db.Query<TSiteOffline>(string.Format("SELECT * FROM [TSiteOffline] ")).ToList();
+                var _items = oLocal.db.Query<TSiteOffline>("SELECT * FROM [TSiteOffline] ").ToList();
                 List<c_Site> _data = new List<c_Site>();
 
                 for (int i = 0; i < _items.Count; i++)
@@ -211,15 +211,15 @@ namespace PellaTor.Class
 
                 Api_Result = await oConnection.Response_Get("site/" + this.Id.ToString(), values);
 
-                List<c_Site> _lineplanner = new List<c_Site>();
+                List<c_Site> lResult = new List<c_Site>();
 
                 // Data is only parsed on success, so a failed call leaves the list empty rather
                 // than throwing on missing data.
                 if (Api_Result.success == true)
-                    _lineplanner = JsonConvert.DeserializeObject<List<c_Site>>(Api_Result.data.ToString());
+                    lResult = JsonConvert.DeserializeObject<List<c_Site>>(Api_Result.data.ToString());
 
-                if (_lineplanner.Count > 0)
-                    LoadValues(_lineplanner[0]);
+                if (lResult.Count > 0)
+                    LoadValues(lResult[0]);
             }
             catch
             {

@@ -117,8 +117,6 @@ namespace PellaTor.Class
         {
             try
             {
-                c_User User = new c_User();
-
                 this.Email = Local_GetValue(e_User.Email);
                 this.Name = Local_GetValue(e_User.Name);
                 this.LastName = Local_GetValue(e_User.LastName);
