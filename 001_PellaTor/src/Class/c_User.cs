@@ -320,7 +320,7 @@ namespace PellaTor.Class
             }
         }
 
-        public async Task<bool> Api_Update2(c_User UserData, MediaFile _mediafile)
+        public async Task<bool> Api_Update_Image(c_User UserData, MediaFile _mediafile)
         {
             try
             {
