@@ -68,9 +68,9 @@ namespace PellaTor.Control {
         
         private static void Type_Changed(global::Xamarin.Forms.BindableObject bindable, object oldValue, object newValue) {
             // The cast holds because Type_Changed is registered only on Content_Price's pType.
-            Content_Price abc = ((Content_Price)(bindable));
-            abc.ppType = ((string)(newValue));
-            abc.Type_Set();
+            Content_Price control = ((Content_Price)(bindable));
+            control.ppType = ((string)(newValue));
+            control.Type_Set();
         }
         
         /// <summary>

@@ -35,10 +35,10 @@ namespace PellaTor.Control
         private static void Score_Changed(BindableObject bindable, Object oldValue, Object newValue)
         {
 
-            var controlX = (Content_Qualification)bindable;
+            var control = (Content_Qualification)bindable;
             // Cached copy read by Score_Set. Only this callback updates it.
-            controlX.ppScore = (double)newValue;
-            controlX.Score_Set();
+            control.ppScore = (double)newValue;
+            control.Score_Set();
 
         }
 

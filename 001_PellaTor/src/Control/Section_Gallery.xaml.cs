@@ -31,7 +31,7 @@ namespace PellaTor.Control
         public List<PellaTor.Class.c_Gallery> Gallery
         {
             get { return (List<PellaTor.Class.c_Gallery>)this.GetValue(Section_Gallery.pGallery); }
-            set { this.SetValue(Section_Gallery.pGallery, (List<PellaTor.Class.c_Gallery>)value); }
+            set { this.SetValue(Section_Gallery.pGallery, value); }
         }
 
         static void Gallery_Changed(BindableObject bindable, Object oldValue, Object newValue)

@@ -21,22 +21,22 @@ namespace PellaTor.Control
 
         private static void URL_Image_Changed(BindableObject bindable, object oldValue, object newValue)
         {
-            Section_Video obSection_Video = (Section_Video)bindable;
-            obSection_Video.ppURL_Image = (string)newValue;
-            obSection_Video.Image_Set();
+            Section_Video oSection_Video = (Section_Video)bindable;
+            oSection_Video.ppURL_Image = (string)newValue;
+            oSection_Video.Image_Set();
 
         }
         private static void URL_Video_Changed(BindableObject bindable, object oldValue, object newValue)
         {
-            Section_Video obSection_Video = (Section_Video)bindable;
-            obSection_Video.ppURL_Video = (string)newValue;
-            obSection_Video.Video_Set();
+            Section_Video oSection_Video = (Section_Video)bindable;
+            oSection_Video.ppURL_Video = (string)newValue;
+            oSection_Video.Video_Set();
         }
         private static void Title_Changed(BindableObject bindable, object oldValue, object newValue)
         {
-            Section_Video obSection_Video = (Section_Video)bindable;
+            Section_Video oSection_Video = (Section_Video)bindable;
             // Title has no visible effect on this control; it is only passed to the player page.
-            obSection_Video.ppTitle = (string)newValue;
+            oSection_Video.ppTitle = (string)newValue;
         }
         public Section_Video()
         {
@@ -77,10 +77,10 @@ namespace PellaTor.Control
         {
             // The page takes the cached field copies. A Title set after URL_Video still reaches
             // the player, because only the tap reads them.
-            PellaTor.View.v_Player_Video obv_Player_Video = new PellaTor.View.v_Player_Video(ppURL_Video, ppTitle);
+            PellaTor.View.v_Player_Video oPlayer_Video = new PellaTor.View.v_Player_Video(ppURL_Video, ppTitle);
             // PushAsync needs this view to sit inside a NavigationPage; async void keeps the
             // handler signature.
-            await Navigation.PushAsync(obv_Player_Video);
+            await Navigation.PushAsync(oPlayer_Video);
         }
     }
 }
