@@ -15,11 +15,11 @@ namespace PellaTor.Control
         /// </summary>
         public Item_Commerce()
         {
-            //  Mise à jour du composant.
+            //  Build the component.
             InitializeComponent();
         }
 
-        #region " Méthodes et properties du composant "
+        #region " Component methods and properties "
 
         //Properties.
         public static readonly BindableProperty pId = BindableProperty.Create("Id", typeof(int), typeof(Item_Commerce), default(int), BindingMode.OneWay, propertyChanged: Id_Changed);
@@ -80,7 +80,7 @@ namespace PellaTor.Control
         //Private methods.
         private static void Id_Changed(BindableObject bindable, object oldValue, object newValue)
         {
-            //  Mise à jour de la valeur de la propriété.
+            //  Update the property's value.
             Item_Commerce o = (Item_Commerce)bindable;
             // The tap handler reads this copy, so Id must be set before the card is tapped or the
             // page opens with 0.
@@ -88,7 +88,7 @@ namespace PellaTor.Control
         }
         private static void Score_Changed(BindableObject bindable, object oldValue, object newValue)
         {
-            //  Mise à jour de la valeur de la propriété.
+            //  Update the property's value.
             Item_Commerce o = (Item_Commerce)bindable;
             // The score is pushed into the child control rather than bound in XAML. The callback
             // fires only when the value changes, so the child keeps its own default score until a
@@ -97,19 +97,19 @@ namespace PellaTor.Control
         }
         private static void Category_Changed(BindableObject bindable, object oldValue, object newValue)
         {
-            //  Mise à jour de la valeur de la propriété.
+            //  Update the property's value.
             Item_Commerce o = (Item_Commerce)bindable;
             o.ppCategory = (Class.e_MapItem)newValue;
         }
 
         #endregion
 
-        #region " Méthodes privées "
+        #region " Private methods "
 
         //Private methods.
         public async void Action_Tapped(System.Object sender, EventArgs e)
         {
-            //  Navigation pour la consultation de l'objet.
+            //  Navigate to the object's page.
             try
             {
                 // Only HOTEL and RESTAURANT open a page; a tap on any other category does nothing.

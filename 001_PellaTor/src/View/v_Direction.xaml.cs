@@ -83,14 +83,14 @@ namespace PellaTor.View
                         // of adding a second one.
                         ctl_Map.Polylines.Clear();
 
-                        // Distanz und Zeit setzen
+                        // Set the distance and time
                         ctl_Content_Distance.Distance = oRoot.routes[0].legs[0].distance.text;
 
                         ctl_Content_Distance.Duration = oRoot.routes[0].legs[0].duration.text;
 
                         ctl_Content_Distance.Icon = pDirection_Mode;
 
-                        // Polyline in der Map erstellen
+                        // Draw the polyline on the map
                         await oMap.Directions_AddPolyline(ctl_Map, pDirection_Step, pDirection_Color);
 
                         ctl_List.Children.Clear();
@@ -114,7 +114,7 @@ namespace PellaTor.View
                     }
                     else
                     {
-                        // Fehler Ausgabe
+                        // Error output
                         oMessage.Type = "Error";
                         oMessage.Icon = "Error";
                         oMessage.Title = oFunction.GetTranslation("Msg_System_Direction_Error_Title");
@@ -126,7 +126,7 @@ namespace PellaTor.View
                 }
                 else
                 {
-                    // Fehler Ausgabe
+                    // Error output
                     oMessage.Type = "Error";
                     oMessage.Icon = "Error";
                     oMessage.Title = oFunction.GetTranslation("Msg_System_Direction_Error_Title");
@@ -136,10 +136,10 @@ namespace PellaTor.View
                     await oMessage.Message_Box();
                 }
 
-                // Scroll an den Anfang setzen
+                // Scroll back to the top
                 await ctl_Scroll.ScrollToAsync(0, 0, true);
 
-                // Kamera auf den Ursprung fokusieren
+                // Focus the camera on the origin
                 await oMap.MoveCamera(ctl_Map, new Position(oLocation.Latitude, oLocation.Longitude), 1, true);
             }
             catch (Exception ex)
@@ -154,7 +154,7 @@ namespace PellaTor.View
         /// </summary>
         private async Task Direction_Change_Mode(string Mode)
         {
-            // Button sperren
+            // Lock the buttons
             btn_Walk.IsEnabled = false;
             btn_Drive.IsEnabled = false;
 
@@ -177,7 +177,7 @@ namespace PellaTor.View
 
             await Direction_Load();
 
-            // Button wieder entsperren
+            // Unlock the buttons again
             btn_Walk.IsEnabled = true;
             btn_Drive.IsEnabled = true;
         }

@@ -134,7 +134,7 @@ namespace PellaTor.View
                             // PUSH ALERT
                             await PopupNavigation.PopAllAsync(true);
 
-                            // ERROR - 462 겅정 없음
+                            // ERROR - 462 no account
                             if(oUser.Api_Result.code == 462)
                             {
                                 oMessage.Type = "Error";
@@ -147,7 +147,7 @@ namespace PellaTor.View
                                 // FOCUS
                                 User_Password.Error = true;
                             }
-                            // ERROR - 463 비밀번호 틀림림
+                            // ERROR - 463 wrong password
                             else if(oUser.Api_Result.code == 463)
                             {
                                 oMessage.Type = "Error";
