@@ -67,7 +67,7 @@ namespace PellaTor.View
 		{
 			// The "All" chip uses Id 0, the same value Configuration gives pCommerce_Category, so
 			// it starts selected.
-			Control.Item_Category oCategory = new Control.Item_Category
+			Control.Item_Category oItem_Category = new Control.Item_Category
 			{
 				Id = 0,
 				Type = pCommerce_Type,
@@ -75,15 +75,13 @@ namespace PellaTor.View
 				Title = oFuntion.GetTranslation("Label_All"),
 				URL_Image = "Icon_All"
 			};
-			oCategory.Action += Category_Tapped;
-			List_Category.Children.Add(oCategory);
+			oItem_Category.Action += Category_Tapped;
+			List_Category.Children.Add(oItem_Category);
 
-			// The field is reached through "this" because the local oCategory shadows it.
-			List<Class.c_Category> lstData = await this.oCategory.Api_List(pCommerce_Type);
-			pCategory_List = lstData;
+			pCategory_List = await oCategory.Api_List(pCommerce_Type);
 			for (int i = 0; i < pCategory_List.Count(); i++)
 			{
-				oCategory = new Control.Item_Category
+				oItem_Category = new Control.Item_Category
 				{
 					Id = pCategory_List[i].Id,
 					Type = pCommerce_Type,
@@ -91,8 +89,8 @@ namespace PellaTor.View
 					Title = pCategory_List[i].Title,
 					URL_Image = pCategory_List[i].Img_Thumb
 				};
-				oCategory.Action += Category_Tapped;
-				List_Category.Children.Add(oCategory);
+				oItem_Category.Action += Category_Tapped;
+				List_Category.Children.Add(oItem_Category);
 			}
 		}
 
@@ -147,9 +145,7 @@ namespace PellaTor.View
 				pCommerce_List = lstData;
 				for (int i = 0; i < pCommerce_List.Count; i++)
 				{
-					// This local control shadows the oCommerce field, which was already used for
-					// the request above.
-					Control.Item_Commerce oCommerce = new Control.Item_Commerce
+					Control.Item_Commerce oItem_Commerce = new Control.Item_Commerce
 					{
 						Id = pCommerce_List[i].Id,
 						Title = pCommerce_List[i].Title,
@@ -158,7 +154,7 @@ namespace PellaTor.View
 						Score = pCommerce_List[i].Score,
 						Category = pCommerce_MapType
 					};
-					List_Content.Children.Add(oCommerce);
+					List_Content.Children.Add(oItem_Commerce);
 				}
 
 				// An empty page disables the load-more control, which ends paging for the current

@@ -59,13 +59,11 @@ namespace PellaTor.View
 
                 btn_Calendar.Title = pEvent_DateStart.ToString("dd MMM yyyy") + " - " + pEvent_DateEnd.ToString("dd MMM yyyy");
 
-                List<c_Event> List_Event = await oEvent.Api_List(
+                pEvent_List = await oEvent.Api_List(
                     pId_State,
                     pEvent_DateStart,
                     pEvent_DateEnd,
                     pEvent_Page);
-
-                pEvent_List = List_Event;
 
                 for (int i = 0; i < pEvent_List.Count(); i++)
                 {

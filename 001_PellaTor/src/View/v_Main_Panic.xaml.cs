@@ -21,7 +21,7 @@ namespace PellaTor.View
         c_Function oFunction = new c_Function();
         c_Message oMessage = new c_Message();
 
-        c_Map oMap = new c_Map() { };
+        c_Map oMap = new c_Map();
 
         c_Panic oPanic = new c_Panic();
         c_User oUser = new c_User();
@@ -67,7 +67,7 @@ namespace PellaTor.View
                 Device.BeginInvokeOnMainThread(async() => {
                     // A new c_Map replaces the field before reloading, so later map calls use the
                     // reloaded instance.
-                    oMap = new c_Map() { };
+                    oMap = new c_Map();
                     await oMap.Local_ReLoad(default);
                 });
             }
@@ -235,9 +235,9 @@ namespace PellaTor.View
         {
             // Every child of ctl_Slider_Menu_Content is cast to Button_Action, so any other kind
             // of child added in XAML would throw here.
-            foreach(Xamarin.Forms.View v in ctl_Slider_Menu_Content.Children)
+            foreach(PellaTor.Control.Button_Action oButton in ctl_Slider_Menu_Content.Children)
             {
-                ((PellaTor.Control.Button_Action)v).Status = Status;
+                oButton.Status = Status;
             }
         }
         #endregion SOS

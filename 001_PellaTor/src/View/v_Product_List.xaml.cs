@@ -68,7 +68,7 @@ namespace PellaTor.View
             ctl_Item_Category_All.Status = "Select";
             ctl_Item_Category_All.Title = oFunction.GetTranslation("Label_All");
             ctl_Item_Category_All.URL_Image = "Icon_All";
-            ctl_Item_Category_All.Action += new System.EventHandler(Category_Tapped);
+            ctl_Item_Category_All.Action += Category_Tapped;
             List_Category.Children.Add(ctl_Item_Category_All);
         }
         private void Category_Set()

@@ -68,16 +68,16 @@ namespace PellaTor.View
                 
                 for (var iIndex = 0; iIndex < pSite_List.Count(); iIndex++)
                 {
-                    Item_Site iItem = new Item_Site();
-                    iItem.Id            = pSite_List[iIndex].Id;
-                    iItem.Title         = pSite_List[iIndex].Title;
-                    iItem.Subtitle      = pSite_List[iIndex].Category_Title;
-                    iItem.URL_Image     = pSite_List[iIndex].Img_Large;
-                    iItem.Score         = pSite_List[iIndex].Score;
-                    iItem.Lock          = pSite_List[iIndex].Lock;
-                    iItem.Local         = false;
+                    Item_Site oItem_Site = new Item_Site();
+                    oItem_Site.Id        = pSite_List[iIndex].Id;
+                    oItem_Site.Title     = pSite_List[iIndex].Title;
+                    oItem_Site.Subtitle  = pSite_List[iIndex].Category_Title;
+                    oItem_Site.URL_Image = pSite_List[iIndex].Img_Large;
+                    oItem_Site.Score     = pSite_List[iIndex].Score;
+                    oItem_Site.Lock      = pSite_List[iIndex].Lock;
+                    oItem_Site.Local     = false;
 
-                    List_Content.Children.Add(iItem);
+                    List_Content.Children.Add(oItem_Site);
                 }
 
                 // An empty page disables the load-more control, so the user cannot request pages

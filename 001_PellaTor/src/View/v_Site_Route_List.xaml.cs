@@ -32,16 +32,16 @@ namespace PellaTor.View
         private async void Route_List(List<c_Route> pRoute_List)
         {
             // Add Items To List //
-            for (int Count = 0; Count < pRoute_List.Count(); Count++)
+            for (int i = 0; i < pRoute_List.Count(); i++)
             {
                 Control.Item_Route oItem_Route = new Control.Item_Route();
-                oItem_Route.Id = pRoute_List[Count].Id;
-                oItem_Route.Title = pRoute_List[Count].Title;
-                oItem_Route.Subtitle = pRoute_List[Count].Description;
-                oItem_Route.Level = pRoute_List[Count].Level;
+                oItem_Route.Id = pRoute_List[i].Id;
+                oItem_Route.Title = pRoute_List[i].Title;
+                oItem_Route.Subtitle = pRoute_List[i].Description;
+                oItem_Route.Level = pRoute_List[i].Level;
                 // Hours and minutes show as two digits each, so 1 hour 5 minutes reads "01:05
                 // Hrs."
-                oItem_Route.Duration = pRoute_List[Count].Duration.ToString("HH:mm") + " Hrs.";
+                oItem_Route.Duration = pRoute_List[i].Duration.ToString("HH:mm") + " Hrs.";
                 List_Content.Children.Add(oItem_Route);
             }
         }

@@ -143,10 +143,10 @@ namespace PellaTor.View
                 }
 
             }
-            catch (Exception msgError)
+            catch (Exception ex)
             {
                 //Message
-                await oMessage.Message_Error(msgError);
+                await oMessage.Message_Error(ex);
             }
         }
 

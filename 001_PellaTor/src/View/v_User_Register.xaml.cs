@@ -31,7 +31,7 @@ namespace PellaTor.View
         {
             bool bValidate = true;
 
-            // walidacja pól
+            // Field validation
             if (User_Name.Text == "")
             {
                 User_Name.Error = true;
@@ -101,12 +101,12 @@ namespace PellaTor.View
                     // message never appears behind it.
                     if (oFunction.getInternetAccess())
                     {
-                        // PopUp z licznikiem postępu
+                        // Popup with a progress counter
                         oPopUp_Loading.Title = oFunction.GetTranslation("Msg_User_Register_Title");
                         oPopUp_Loading.Message = oFunction.GetTranslation("Msg_User_Register_Message");
                         await PopupNavigation.PushAsync(oPopUp_Loading, true);
 
-                        // przypisanie właściwości
+                        // Assign the properties
                         oUser.Name = User_Name.Text.Trim();
                         oUser.LastName = User_LastName.Text.Trim();
                         oUser.Email = User_Email.Text.Trim();
@@ -114,26 +114,25 @@ namespace PellaTor.View
                         // typed at either end are kept.
                         oUser.Password = User_Password.Text;
                         oUser.Img = "";
-                        // połączenie z webAPI
+                        // Call the web API
                         await oUser.Api_Insert();
 
-                        // obsługa wyników 
-                        PellaTor.Class.c_User oUserA = oUser;
+                        // Handle the result.
                         // Code 460 is the only server failure reported to the user: the e-mail is
                         // already registered. Any other failure only closes the loading popup, so
                         // the form stays open with no message.
-                        if (oUserA.Api_Result.success)
+                        if (oUser.Api_Result.success)
                         {
-                            // zapis danych w bazie SQLite
-                            oUser.Local_InsertAll(oUserA);
+                            // Save the data in the SQLite database
+                            oUser.Local_InsertAll(oUser);
 
                             // Popups are closed before navigating to the welcome page; otherwise
                             // the loading popup would stay above the new root page.
                             await PopupNavigation.PopAllAsync(true);
-                            // ustaw nową stronę aplikacji
+                            // Set the app's new page
                             await oFunction.ShowViewinRoot(this.Navigation, new v_Main_Welcome());
                         }
-                        else if (oUserA.Api_Result.code == 460)
+                        else if (oUser.Api_Result.code == 460)
                         {
                             // The loading popup is closed before the message box opens so the two
                             // popups don't stack.

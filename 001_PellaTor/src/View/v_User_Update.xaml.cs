@@ -58,10 +58,10 @@ namespace PellaTor.View
 				oMessage.Button_Accept = oFunction.GetTranslation("Msg_User_Update_" + sResult + "_Button_Accept");
 				await oMessage.Message_Box();
 			}
-			catch (Exception msgError)
+			catch (Exception ex)
 			{
 				//Message
-				await oMessage.Message_Error(msgError);
+				await oMessage.Message_Error(ex);
 			}
 		}
 	}
